@@ -1,0 +1,143 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.ComponentModel;
+
+namespace BRIRAVAN
+{
+    /// <summary>
+    /// Interaction logic for ImageLabelControl.xaml
+    /// </summary>
+    public partial class ImageLabelControl : UserControl
+    {
+        public ImageLabelControl(string Text, Geometry VektorelImage)
+        {
+            InitializeComponent();
+            // The entry starts in the inactive colour; with the default false colour, a fully
+            // transparent white, an inactive entry cannot be seen.
+            this.Foreground = this.Custom_FalseColor;
+            Custom_AktiflikDurumu = false;
+
+            Custom_Text = Text;
+            Custom_VektorelImage = VektorelImage;
+        }
+        public Brush _Custom_FalseColor = null;
+        public Brush _Custom_TrueColor = null;
+
+        [Category("Ek Özellikler")]
+        public Brush Custom_FalseColor
+        {
+            get
+            {
+                // Each brush is created on first read, so a value set before then is kept and the
+                // default is used only when none was set.
+                if (this._Custom_FalseColor == null)
+                {
+                    BrushConverter tempBrushConverter = new BrushConverter();
+                    var tempBrush = ((Brush)tempBrushConverter.ConvertFromString("#00FFFFFF"));
+                    this._Custom_FalseColor = tempBrush;
+                }
+                return this._Custom_FalseColor;
+            }
+            set
+            {
+                this._Custom_FalseColor = value;
+            }
+        }
+
+        [Category("Ek Özellikler")]
+        public Brush Custom_TrueColor
+        {
+            get
+            {
+                if (this._Custom_TrueColor == null)
+                {
+                    BrushConverter tempBrushConverter = new BrushConverter();
+                    var tempBrush = ((Brush)tempBrushConverter.ConvertFromString("#FF38FCC4"));
+                    this._Custom_TrueColor = tempBrush;
+                }
+                return this._Custom_TrueColor;
+            }
+            set
+            {
+                this._Custom_TrueColor = value;
+            }
+        }
+
+        /// <summary>
+        /// These properties are registered with CihazSonDurumControl as owner, so GetValue on this
+        /// control returns only the registered defaults.
+        /// </summary>
+        private static DependencyProperty Custom_AktiflikDurumuProperty = DependencyProperty.Register("Custom_AktiflikDurumu", typeof(bool), typeof(CihazSonDurumControl), new FrameworkPropertyMetadata(false));
+        [Category("Ek Özellikler"), DefaultValue(false)]
+        public bool Custom_AktiflikDurumu
+        {
+            get
+            {
+                return (bool)GetValue(ImageLabelControl.Custom_AktiflikDurumuProperty);
+            }
+            // The setter changes only the colours and never calls SetValue, so the getter always
+            // returns false whatever was set.
+            set
+            {
+                if (value)
+                {
+                    // Dispatcher.Invoke lets the state be set from a background thread; it runs
+                    // synchronously, so colours are in place on return.
+                    this.CustomAccessText.Dispatcher.Invoke(new System.Action(() =>
+                    this.CustomAccessText.Foreground = this.Custom_TrueColor
+                    ));
+                    this.CustomPath.Dispatcher.Invoke(new System.Action(() =>
+                    this.CustomPath.Fill = this.Custom_TrueColor
+                    ));
+                }
+                else
+                {
+                    this.CustomAccessText.Dispatcher.Invoke(new System.Action(() =>
+                    this.CustomAccessText.Foreground = this.Custom_FalseColor
+                    ));
+                    this.CustomPath.Dispatcher.Invoke(new System.Action(() =>
+                    this.CustomPath.Fill = this.Custom_FalseColor
+                    ));
+                }
+            }
+        }
+
+        private static DependencyProperty Custom_TextProperty = DependencyProperty.Register("Custom_Text", typeof(string), typeof(CihazSonDurumControl), new FrameworkPropertyMetadata(""));
+        [Category("Ek Özellikler"), DefaultValue("")]
+        public string Custom_Text
+        {
+            get
+            {
+                return (string)GetValue(ImageLabelControl.Custom_TextProperty);
+            }
+            // Writes straight to the AccessText instead of storing the value, so reading
+            // Custom_Text back returns the registered default.
+            set
+            {
+                this.CustomAccessText.Dispatcher.Invoke(new System.Action(() =>
+               this.CustomAccessText.Text = value
+                ));
+            }
+        }
+
+        private static DependencyProperty Custom_VektorelImageProperty = DependencyProperty.Register("Custom_VektorelImage", typeof(Geometry), typeof(CihazSonDurumControl), new FrameworkPropertyMetadata(new LineGeometry()));
+        [Category("Ek Özellikler")]
+        public Geometry Custom_VektorelImage
+        {
+            get
+            {
+                return (Geometry)GetValue(ImageLabelControl.Custom_VektorelImageProperty);
+            }
+            // Path.Data is replaced directly; the getter still reads the registered default
+            // geometry.
+            set
+            {
+                this.CustomPath.Dispatcher.Invoke(new System.Action(() =>
+               this.CustomPath.Data = value
+                ));
+            }
+        }
+    }
+}
