@@ -179,7 +179,7 @@ namespace BRIRAVAN
                         break;
 
                     case (int)ParametreNesneTurleri.OkuYazCheckBox:
-                        ucParametreCheckBox iu6 = new ucParametreCheckBox()
+                        ucParametreCheckBoxStatus iu6 = new ucParametreCheckBoxStatus()
                         {
                             Name = "Parametre" + id.ToString(),
                             Tag = id,
@@ -199,7 +199,7 @@ namespace BRIRAVAN
                         break;
 
                     case (int)ParametreNesneTurleri.OkuYazRadyal:
-                        ucParametreOkuYazRadyal iu7 = new ucParametreOkuYazRadyal()
+                        ucParametreSpeedLevel iu7 = new ucParametreSpeedLevel()
                         {
                             Name = "Parametre" + id.ToString(),
                             Tag = id,
@@ -334,11 +334,11 @@ namespace BRIRAVAN
                         break;
                     case ParametreNesneTurleri.OkuYazRadyal:
                         if (!toggleSW & readAllStatus)
-                            bekleme = await ((ucParametreOkuYazRadyal)item.Nesne!).Custom_CihazDegeriOkuAsync();
+                            bekleme = await ((ucParametreSpeedLevel)item.Nesne!).Custom_CihazDegeriOkuAsync();
                         break;
                     case ParametreNesneTurleri.OkuYazCheckBox:
                         if (!toggleSW & readAllStatus)
-                            bekleme = await ((ucParametreCheckBox)item.Nesne!).Custom_CihazDegeriOkuAsync();
+                            bekleme = await ((ucParametreCheckBoxStatus)item.Nesne!).Custom_CihazDegeriOkuAsync();
                         break;
                     default:
                         break;

@@ -6,6 +6,7 @@ namespace BRIRAVAN
 public enum SeriPortOkumaDurumu
 {
     Calisiyor,
-    Calismiyor
+    Calismiyor,
+    Baglantisiz
 }
 }

@@ -248,7 +248,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.YarimRadyalGrafik, drow["Address"].ToString(), YarimRadyalGrafik));
                                 break;
                             case 6://OkuYazCheckBox
-                                ucParametreCheckBox ucParametreCheckBox1 = new ucParametreCheckBox
+                                ucParametreCheckBoxStatus ucParametreCheckBox1 = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + id.ToString(),
                                     Tag = id,
@@ -267,7 +267,7 @@ namespace BRIRAVAN
                                 WrapPanel_TabloAlani.Children.Add(ucParametreCheckBox1);
                                 break;
                             case 5://OkuYazRadyal
-                                ucParametreOkuYazRadyal YarimRadyalGrafik_OkuYaz = new ucParametreOkuYazRadyal
+                                ucParametreSpeedLevel YarimRadyalGrafik_OkuYaz = new ucParametreSpeedLevel
                                 {
                                     Name = "Parametre" + id.ToString(),
                                     Tag = id,
@@ -421,7 +421,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.YarimRadyalGrafik, drow["Address"].ToString(), YarimRadyalGrafik));
                                 break;
                             case 6://OkuYazCheckBox
-                                ucParametreCheckBox ucParametreCheckBox1 = new ucParametreCheckBox
+                                ucParametreCheckBoxStatus ucParametreCheckBox1 = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + id.ToString(),
                                     Tag = id,
@@ -440,7 +440,7 @@ namespace BRIRAVAN
                               WrapPanel_TabloAlani2.Children.Add(ucParametreCheckBox1);
                               break;
                             case 5://OkuYazRadyal
-                                ucParametreOkuYazRadyal YarimRadyalGrafik_OkuYaz = new ucParametreOkuYazRadyal
+                                ucParametreSpeedLevel YarimRadyalGrafik_OkuYaz = new ucParametreSpeedLevel
                                 {
                                     Name = "Parametre" + id.ToString(),
                                     Tag = id,
@@ -595,7 +595,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.YarimRadyalGrafik, drow["Address"].ToString(), YarimRadyalGrafik));
                                 break;
                             case 6://OkuYazCheckBox
-                                ucParametreCheckBox ucParametreCheckBox1 = new ucParametreCheckBox
+                                ucParametreCheckBoxStatus ucParametreCheckBox1 = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + id.ToString(),
                                     Tag = id,
@@ -614,7 +614,7 @@ namespace BRIRAVAN
                                 WrapPanel_TabloAlani3.Children.Add(ucParametreCheckBox1);
                                 break;
                             case 5://OkuYazRadyal
-                                ucParametreOkuYazRadyal YarimRadyalGrafik_OkuYaz = new ucParametreOkuYazRadyal
+                                ucParametreSpeedLevel YarimRadyalGrafik_OkuYaz = new ucParametreSpeedLevel
                                 {
                                     Name = "Parametre" + id.ToString(),
                                     Tag = id,
@@ -778,13 +778,13 @@ namespace BRIRAVAN
                     case ParametreNesneTurleri.OkuYazRadyal:
                         if (!toggleSW && readAllStatus)
                         {
-                            readSucsess = await ((ucParametreOkuYazRadyal)eParam.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSucsess = await ((ucParametreSpeedLevel)eParam.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                     case ParametreNesneTurleri.OkuYazCheckBox:
                         if (!toggleSW && readAllStatus)
                         {
-                            readSucsess = await ((ucParametreCheckBox)eParam.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSucsess = await ((ucParametreCheckBoxStatus)eParam.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                 }

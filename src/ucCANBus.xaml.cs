@@ -174,7 +174,7 @@ namespace BRIRAVAN
 
                     case 6: // OkuYazCheckBox = 6,
 
-                    ucParametreCheckBox ucParametreCheckBox1 = new ucParametreCheckBox
+                    ucParametreCheckBoxStatus ucParametreCheckBox1 = new ucParametreCheckBoxStatus
                         {
                             Name = "Parametre" + ID.ToString(),
                             Tag = ID,
@@ -193,7 +193,7 @@ namespace BRIRAVAN
                         break;
 
                     case 5: // OkuYazRadyal = 5,
-                        ucParametreOkuYazRadyal ucParametreOkuYazRadyal1 = new ucParametreOkuYazRadyal
+                        ucParametreSpeedLevel ucParametreOkuYazRadyal1 = new ucParametreSpeedLevel
                         {
                             Name = "Parametre" + ID.ToString(),
                             Tag = ID,
@@ -372,13 +372,13 @@ namespace BRIRAVAN
                     case ParametreNesneTurleri.OkuYazRadyal: // OkuYazRadyal = 5,
                         if (toggleSW || readAllStatus)
                         {
-                            RetVal = await ((ucParametreOkuYazRadyal)item.Nesne).Custom_CihazDegeriOkuAsync();
+                            RetVal = await ((ucParametreSpeedLevel)item.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                     case ParametreNesneTurleri.OkuYazCheckBox: // OkuYazCheckBox = 6,
                         if (toggleSW || readAllStatus)
                         {
-                            RetVal = await ((ucParametreCheckBox)item.Nesne).Custom_CihazDegeriOkuAsync();
+                            RetVal = await ((ucParametreCheckBoxStatus)item.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                 }

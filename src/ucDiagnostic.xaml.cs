@@ -236,7 +236,7 @@ namespace BRIRAVAN
                         {
                             // Custom_Double starts at 0.0 and the read part is hidden through
                             // Custom_OkuGizle.
-                            ucParametreOkuYazRadyal ucOkuYazRadyal = new ucParametreOkuYazRadyal()
+                            ucParametreSpeedLevel ucOkuYazRadyal = new ucParametreSpeedLevel()
                             {
                                 Name = "Parametre" + pId.ToString(),
                                 Tag = pId,
@@ -263,7 +263,7 @@ namespace BRIRAVAN
                         {
                             // The device values meaning checked and unchecked come from the
                             // TrueDeger and FalseDeger columns. Both must parse as int.
-                            ucParametreCheckBox ucOkuYazCheckBox = new ucParametreCheckBox()
+                            ucParametreCheckBoxStatus ucOkuYazCheckBox = new ucParametreCheckBoxStatus()
                             {
                                 Name = "Parametre" + pId.ToString(),
                                 Tag = pId,

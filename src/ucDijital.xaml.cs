@@ -10,11 +10,6 @@ using System.IO.Ports;
 using System.Data;
 using System.Windows.Controls;
 
-using Arction.Wpf.Charting;
-using Arction.Wpf.Charting.Views;
-using Arction.Wpf.Charting.Views.ViewXY;
-using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Axes;
 
 namespace BRIRAVAN
 {
@@ -186,7 +181,7 @@ namespace BRIRAVAN
                                 {
                                     // Radial read/write controls are created with Custom_OkuGizle
                                     // set to true. Like the gauges, they go into the gauge area.
-                                    ucParametreOkuYazRadyal ctrl = new ucParametreOkuYazRadyal()
+                                    ucParametreSpeedLevel ctrl = new ucParametreSpeedLevel()
                                     {
                                         Name = "Parametre" + ID.ToString(),
                                         Tag = ID,
@@ -212,7 +207,7 @@ namespace BRIRAVAN
                                     // The values stored for checked and unchecked come from
                                     // TrueDeger and FalseDeger. Int32.Parse throws if either
                                     // column is empty.
-                                    ucParametreCheckBox ctrl = new ucParametreCheckBox()
+                                    ucParametreCheckBoxStatus ctrl = new ucParametreCheckBoxStatus()
                                     {
                                         Name = "Parametre" + ID.ToString(),
                                         Tag = ID,
@@ -304,7 +299,7 @@ namespace BRIRAVAN
                                 break;
                             case 5:
                                 {
-                                    ucParametreOkuYazRadyal ctrl = new ucParametreOkuYazRadyal()
+                                    ucParametreSpeedLevel ctrl = new ucParametreSpeedLevel()
                                     {
                                         Name = "Parametre" + ID.ToString(),
                                         Tag = ID,
@@ -329,7 +324,7 @@ namespace BRIRAVAN
                                 break;
                             case 6:
                                 {
-                                    ucParametreCheckBox ctrl = new ucParametreCheckBox()
+                                    ucParametreCheckBoxStatus ctrl = new ucParametreCheckBoxStatus()
                                     {
                                         Name = "Parametre" + ID.ToString(),
                                         Tag = ID,
@@ -422,7 +417,7 @@ namespace BRIRAVAN
                                 break;
                             case 5:
                                 {
-                                    ucParametreOkuYazRadyal ctrl = new ucParametreOkuYazRadyal()
+                                    ucParametreSpeedLevel ctrl = new ucParametreSpeedLevel()
                                     {
                                         Name = "Parametre" + ID.ToString(),
                                         Tag = ID,
@@ -445,7 +440,7 @@ namespace BRIRAVAN
                                 break;
                             case 6:
                                 {
-                                    ucParametreCheckBox ctrl = new ucParametreCheckBox()
+                                    ucParametreCheckBoxStatus ctrl = new ucParametreCheckBoxStatus()
                                     {
                                         Name = "Parametre" + ID.ToString(),
                                         Tag = ID,
@@ -537,7 +532,7 @@ namespace BRIRAVAN
                                 break;
                             case 5:
                                 {
-                                    ucParametreOkuYazRadyal ctrl = new ucParametreOkuYazRadyal()
+                                    ucParametreSpeedLevel ctrl = new ucParametreSpeedLevel()
                                     {
                                         Name = "Parametre" + ID.ToString(),
                                         Tag = ID,
@@ -560,7 +555,7 @@ namespace BRIRAVAN
                                 break;
                             case 6:
                                 {
-                                    ucParametreCheckBox ctrl = new ucParametreCheckBox()
+                                    ucParametreCheckBoxStatus ctrl = new ucParametreCheckBoxStatus()
                                     {
                                         Name = "Parametre" + ID.ToString(),
                                         Tag = ID,
@@ -652,7 +647,7 @@ namespace BRIRAVAN
                                 break;
                             case 5:
                                 {
-                                    ucParametreOkuYazRadyal ctrl = new ucParametreOkuYazRadyal()
+                                    ucParametreSpeedLevel ctrl = new ucParametreSpeedLevel()
                                     {
                                         Name = "Parametre" + ID.ToString(),
                                         Tag = ID,
@@ -675,7 +670,7 @@ namespace BRIRAVAN
                                 break;
                             case 6:
                                 {
-                                    ucParametreCheckBox ctrl = new ucParametreCheckBox()
+                                    ucParametreCheckBoxStatus ctrl = new ucParametreCheckBoxStatus()
                                     {
                                         Name = "Parametre" + ID.ToString(),
                                         Tag = ID,
@@ -767,7 +762,7 @@ namespace BRIRAVAN
                                 break;
                             case 5:
                                 {
-                                    ucParametreOkuYazRadyal ctrl = new ucParametreOkuYazRadyal()
+                                    ucParametreSpeedLevel ctrl = new ucParametreSpeedLevel()
                                     {
                                         Name = "Parametre" + ID.ToString(),
                                         Tag = ID,
@@ -790,7 +785,7 @@ namespace BRIRAVAN
                                 break;
                             case 6:
                                 {
-                                    ucParametreCheckBox ctrl = new ucParametreCheckBox()
+                                    ucParametreCheckBoxStatus ctrl = new ucParametreCheckBoxStatus()
                                     {
                                         Name = "Parametre" + ID.ToString(),
                                         Tag = ID,
@@ -946,13 +941,13 @@ namespace BRIRAVAN
                     case ParametreNesneTurleri.OkuYazRadyal:
                         if (!toggleSW && readAllStatus)
                         {
-                            sonuc = await ((ucParametreOkuYazRadyal)EkranParametreListesi[i].Nesne).Custom_CihazDegeriOkuAsync();
+                            sonuc = await ((ucParametreSpeedLevel)EkranParametreListesi[i].Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                     case ParametreNesneTurleri.OkuYazCheckBox:
                         if (!toggleSW && readAllStatus)
                         {
-                            sonuc = await ((ucParametreCheckBox)EkranParametreListesi[i].Nesne).Custom_CihazDegeriOkuAsync();
+                            sonuc = await ((ucParametreCheckBoxStatus)EkranParametreListesi[i].Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                 }

@@ -1,4 +1,3 @@
-using BRIRAVAN.Command;
 using System;
 using System.Windows.Controls;
 using System.Windows.Media;

@@ -202,7 +202,7 @@ namespace BRIRAVAN
                         EkranParametreListesi.Add(new EkranParametresi(paramID, ParametreNesneTurleri.YarimRadyalGrafik, row["Address"].ToString(), parametreYarimradyal));
                         break;
                     case 6:
-                        ucParametreCheckBox parametreCheckBox = new ucParametreCheckBox()
+                        ucParametreCheckBoxStatus parametreCheckBox = new ucParametreCheckBoxStatus()
                         {
                             Name = "Parametre" + paramID.ToString(),
                             Tag = paramID,
@@ -222,7 +222,7 @@ namespace BRIRAVAN
                         WrapPanel_TabloAlani.Children.Add(parametreCheckBox);
                         break;
                     case 5:
-                        ucParametreOkuYazRadyal parametreOkuYazRadyal = new ucParametreOkuYazRadyal()
+                        ucParametreSpeedLevel parametreOkuYazRadyal = new ucParametreSpeedLevel()
                         {
                             Name = "Parametre" + paramID.ToString(),
                             Tag = paramID,
@@ -453,13 +453,13 @@ namespace BRIRAVAN
                     case ParametreNesneTurleri.OkuYazRadyal:
                         if (toggleSW | readAllStatus)
                         {
-                            sonuc = await ((ucParametreOkuYazRadyal)EkranParametreListesi[i].Nesne).Custom_CihazDegeriOkuAsync();
+                            sonuc = await ((ucParametreSpeedLevel)EkranParametreListesi[i].Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                     case ParametreNesneTurleri.OkuYazCheckBox:
                         if (toggleSW | readAllStatus)
                         {
-                            sonuc = await ((ucParametreCheckBox)EkranParametreListesi[i].Nesne).Custom_CihazDegeriOkuAsync();
+                            sonuc = await ((ucParametreCheckBoxStatus)EkranParametreListesi[i].Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
 

@@ -112,7 +112,7 @@ namespace BRIRAVAN
                     {
                         switch (ParametreTuru)
                         {
-                            case (int)ParametreNesneTurler.OkuDecimal:
+                            case (int)ParametreNesneTurleri.OkuDecimal:
                                 // In Sembol, line breaks are removed first and then each ';'
                                 // becomes a new line. For example, "A;B" is shown as "A" over "B".
                                 ucParametreOkuDecimal ucParametreOkuDecimal = new ucParametreOkuDecimal()
@@ -134,7 +134,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuDecimal, drow["Address"].ToString(), ucParametreOkuDecimal));
                                 WrapPanel_TabloAlani.Children.Add(ucParametreOkuDecimal);
                                 break;
-                            case (int)ParametreNesneTurler.OkuYazDecimal:
+                            case (int)ParametreNesneTurleri.OkuYazDecimal:
                                 ucParametreOkuYazDecimal ucParametreOkuYazDecimal = new ucParametreOkuYazDecimal()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
@@ -154,7 +154,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuYazDecimal, drow["Address"].ToString(), ucParametreOkuYazDecimal));
                                 WrapPanel_TabloAlani.Children.Add(ucParametreOkuYazDecimal);
                                 break;
-                            case (int)ParametreNesneTurler.OkuListe:
+                            case (int)ParametreNesneTurleri.OkuListe:
                                 ucParametreOkuListe ucParametreOkuListe = new ucParametreOkuListe()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
@@ -172,7 +172,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuListe, drow["Address"].ToString(), ucParametreOkuListe));
                                 WrapPanel_TabloAlani.Children.Add(ucParametreOkuListe);
                                 break;
-                            case (int)ParametreNesneTurler.OkuYazListe:
+                            case (int)ParametreNesneTurleri.OkuYazListe:
                                 ucParametreOkuYazListe ucParametreOkuYazListe = new ucParametreOkuYazListe()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
@@ -189,7 +189,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuYazListe, drow["Address"].ToString(), ucParametreOkuYazListe));
                                 WrapPanel_TabloAlani.Children.Add(ucParametreOkuYazListe);
                                 break;
-                            case (int)ParametreNesneTurler.YarimRadyalOlcerOku:
+                            case (int)ParametreNesneTurleri.YarimRadyalGrafik:
                                 // The gauge range is widened to whole numbers. For example, a
                                 // MinValue of -0.5 and a MaxValue of 10.2 give a scale from -1 to
                                 // 11.
@@ -216,8 +216,8 @@ namespace BRIRAVAN
                                 // skips, so the Secim flag never hides them.
                                 EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.YarimRadyalGrafik, drow["Address"].ToString(), ucParametreYarimRadyalOlcerOku));
                                 break;
-                            case (int)ParametreNesneTurler.OkuYazCheckBox:
-                                ucParametreCheckBox ucParametreOkuYazCheckBox = new ucParametreCheckBox()
+                            case (int)ParametreNesneTurleri.OkuYazCheckBox:
+                                ucParametreCheckBoxStatus ucParametreOkuYazCheckBox = new ucParametreCheckBoxStatus()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
                                     Tag = rowid,
@@ -233,10 +233,10 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuYazCheckBox, drow["Address"].ToString().Trim(), ucParametreOkuYazCheckBox));
                                 WrapPanel_TabloAlani.Children.Add(ucParametreOkuYazCheckBox);
                                 break;
-                            case (int)ParametreNesneTurler.OkuYazRadyalOlcerOku:
+                            case (int)ParametreNesneTurleri.OkuYazRadyal:
                                 // The range is widened to whole numbers here as well. The read
                                 // field is hidden, so only the dial shows the value.
-                                ucParametreOkuYazRadyal ucParametreYarimRadyalOlcerOku1 = new ucParametreOkuYazRadyal()
+                                ucParametreSpeedLevel ucParametreYarimRadyalOlcerOku1 = new ucParametreSpeedLevel()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
                                     Tag = rowid,
@@ -288,7 +288,7 @@ namespace BRIRAVAN
                     {
                         switch (ParametreTuru)
                         {
-                            case (int)ParametreNesneTurler.OkuDecimal:
+                            case (int)ParametreNesneTurleri.OkuDecimal:
                                 ucParametreOkuDecimal ucParametreOkuDecimal = new ucParametreOkuDecimal()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
@@ -308,7 +308,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuDecimal, drow["Address"].ToString(), ucParametreOkuDecimal));
                                 WrapPanel_TabloAlani2.Children.Add(ucParametreOkuDecimal);
                                 break;
-                            case (int)ParametreNesneTurler.OkuYazDecimal:
+                            case (int)ParametreNesneTurleri.OkuYazDecimal:
                                 ucParametreOkuYazDecimal ucParametreOkuYazDecimal = new ucParametreOkuYazDecimal()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
@@ -328,7 +328,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuYazDecimal, drow["Address"].ToString(), ucParametreOkuYazDecimal));
                                 WrapPanel_TabloAlani2.Children.Add(ucParametreOkuYazDecimal);
                                 break;
-                            case (int)ParametreNesneTurler.OkuListe:
+                            case (int)ParametreNesneTurleri.OkuListe:
                                 ucParametreOkuListe ucParametreOkuListe = new ucParametreOkuListe()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
@@ -346,7 +346,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuListe, drow["Address"].ToString(), ucParametreOkuListe));
                                 WrapPanel_TabloAlani2.Children.Add(ucParametreOkuListe);
                                 break;
-                            case (int)ParametreNesneTurler.OkuYazListe:
+                            case (int)ParametreNesneTurleri.OkuYazListe:
                                 ucParametreOkuYazListe ucParametreOkuYazListe = new ucParametreOkuYazListe()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
@@ -363,7 +363,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuYazListe, drow["Address"].ToString(), ucParametreOkuYazListe));
                                 WrapPanel_TabloAlani2.Children.Add(ucParametreOkuYazListe);
                                 break;
-                            case (int)ParametreNesneTurler.YarimRadyalOlcerOku:
+                            case (int)ParametreNesneTurleri.YarimRadyalGrafik:
                                 ucParametreYarimRadyalOlcerOku ucParametreYarimRadyalOlcerOku = new ucParametreYarimRadyalOlcerOku()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
@@ -386,8 +386,8 @@ namespace BRIRAVAN
                                 // the device selection is.
                                 EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.YarimRadyalGrafik, drow["Address"].ToString(), ucParametreYarimRadyalOlcerOku));
                                 break;
-                            case (int)ParametreNesneTurler.OkuYazCheckBox:
-                                ucParametreCheckBox ucParametreOkuYazCheckBox = new ucParametreCheckBox()
+                            case (int)ParametreNesneTurleri.OkuYazCheckBox:
+                                ucParametreCheckBoxStatus ucParametreOkuYazCheckBox = new ucParametreCheckBoxStatus()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
                                     Tag = rowid,
@@ -403,8 +403,8 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuYazCheckBox, drow["Address"].ToString().Trim(), ucParametreOkuYazCheckBox));
                                 WrapPanel_TabloAlani2.Children.Add(ucParametreOkuYazCheckBox);
                                 break;
-                            case (int)ParametreNesneTurler.OkuYazRadyalOlcerOku:
-                                ucParametreOkuYazRadyal ucParametreYarimRadyalOlcerOku1 = new ucParametreOkuYazRadyal()
+                            case (int)ParametreNesneTurleri.OkuYazRadyal:
+                                ucParametreSpeedLevel ucParametreYarimRadyalOlcerOku1 = new ucParametreSpeedLevel()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
                                     Tag = rowid,
@@ -481,7 +481,7 @@ namespace BRIRAVAN
             // When nothing is selected, the write button keeps whatever visibility it already had.
             if (seciliParametrelerIdListesi.Length > 0)
             {
-                object retPrlmCount = DB.GetValue("SELECT COUNT([rowid]) AS SONUC FROM [T_Parametre] WHERE ([ParametreTuruNesnesi] = " + ((int)ParametreNesneTurler.OkuYazDecimal).ToString() + " OR [ParametreTuruNesnesi] = " + ((int)ParametreNesneTurler.OkuYazListe).ToString() + ") AND [rowid] IN (" + seciliParametrelerIdListesi.Substring(1, seciliParametrelerIdListesi.Length - 1) + ")", "SONUC");
+                object retPrlmCount = DB.GetValue("SELECT COUNT([rowid]) AS SONUC FROM [T_Parametre] WHERE ([ParametreTuruNesnesi] = " + ((int)ParametreNesneTurleri.OkuYazDecimal).ToString() + " OR [ParametreTuruNesnesi] = " + ((int)ParametreNesneTurleri.OkuYazListe).ToString() + ") AND [rowid] IN (" + seciliParametrelerIdListesi.Substring(1, seciliParametrelerIdListesi.Length - 1) + ")", "SONUC");
                 if (retPrlmCount == null)
                 {
                     retPrlmCount = 0;

@@ -205,7 +205,7 @@ namespace BRIRAVAN
                             {
                                 // This case reads OkumaAlaniVarsayilanDeger, which is not in the
                                 // SELECT list above. The DataRow only holds the selected columns.
-                                var ucPORG = new ucParametreOkuYazRadyal
+                                var ucPORG = new ucParametreSpeedLevel
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -232,7 +232,7 @@ namespace BRIRAVAN
                                 // The checkbox maps its two states to the TrueDeger and FalseDeger
                                 // integers. Both columns are parsed with int.Parse, so an empty
                                 // value throws.
-                                var ucPYC = new ucParametreCheckBox
+                                var ucPYC = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -380,7 +380,7 @@ namespace BRIRAVAN
                             }
                             case (int)ParametreNesneTurleri.OkuYazRadyal:
                             {
-                                var ucPORG = new ucParametreOkuYazRadyal
+                                var ucPORG = new ucParametreSpeedLevel
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -404,7 +404,7 @@ namespace BRIRAVAN
                             }
                             case (int)ParametreNesneTurleri.OkuYazCheckBox:
                             {
-                                var ucPYC = new ucParametreCheckBox
+                                var ucPYC = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -549,7 +549,7 @@ namespace BRIRAVAN
                             }
                             case (int)ParametreNesneTurleri.OkuYazRadyal:
                             {
-                                var ucPORG = new ucParametreOkuYazRadyal
+                                var ucPORG = new ucParametreSpeedLevel
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -573,7 +573,7 @@ namespace BRIRAVAN
                             }
                             case (int)ParametreNesneTurleri.OkuYazCheckBox:
                             {
-                                var ucPYC = new ucParametreCheckBox
+                                var ucPYC = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -718,7 +718,7 @@ namespace BRIRAVAN
                             }
                             case (int)ParametreNesneTurleri.OkuYazRadyal:
                             {
-                                var ucPORG = new ucParametreOkuYazRadyal
+                                var ucPORG = new ucParametreSpeedLevel
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -742,7 +742,7 @@ namespace BRIRAVAN
                             }
                             case (int)ParametreNesneTurleri.OkuYazCheckBox:
                             {
-                                var ucPYC = new ucParametreCheckBox
+                                var ucPYC = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -917,14 +917,14 @@ namespace BRIRAVAN
                     case ParametreNesneTurleri.OkuYazRadyal:
                         if (!toggleSW && readAllStatus)
                         {
-                            donTExit = await ((ucParametreOkuYazRadyal)ep.Nesne).Custom_CihazDegeriOkuAsync();
+                            donTExit = await ((ucParametreSpeedLevel)ep.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
 
                     case ParametreNesneTurleri.OkuYazCheckBox:
                         if (!toggleSW && readAllStatus)
                         {
-                            donTExit = await ((ucParametreCheckBox)ep.Nesne).Custom_CihazDegeriOkuAsync();
+                            donTExit = await ((ucParametreCheckBoxStatus)ep.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                 }

@@ -181,7 +181,7 @@ namespace BRIRAVAN
                         this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.YarimRadyalGrafik, rowParametre["Address"].ToString(), uc01));
                         break;
                     case (int)ParametreNesneTurleri.OkuYazCheckBox:
-                        ucParametreCheckBox uc06 = new ucParametreCheckBox
+                        ucParametreCheckBoxStatus uc06 = new ucParametreCheckBoxStatus
                         {
                             Name = "Parametre" + ParID.ToString(),
                             Tag = ParID,
@@ -199,7 +199,7 @@ namespace BRIRAVAN
                         WrapPanel_TabloAlani.Children.Add(uc06);
                         break;
                     case (int)ParametreNesneTurleri.OkuYazRadyal:
-                        ucParametreOkuYazRadyal uc02 = new ucParametreOkuYazRadyal
+                        ucParametreSpeedLevel uc02 = new ucParametreSpeedLevel
                         {
                             Name = "Parametre" + ParID.ToString(),
                             Tag = ParID,
@@ -360,13 +360,13 @@ namespace BRIRAVAN
                     case ParametreNesneTurleri.OkuYazRadyal:
                         if (!toggleSW && readAllStatus)
                         {
-                            OkumaSuccess = await ((ucParametreOkuYazRadyal)EkranParametre.Nesne).Custom_CihazDegeriOkuAsync();
+                            OkumaSuccess = await ((ucParametreSpeedLevel)EkranParametre.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                     case ParametreNesneTurleri.OkuYazCheckBox:
                         if (!toggleSW && readAllStatus)
                         {
-                            OkumaSuccess = await ((ucParametreCheckBox)EkranParametre.Nesne).Custom_CihazDegeriOkuAsync();
+                            OkumaSuccess = await ((ucParametreCheckBoxStatus)EkranParametre.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                 }

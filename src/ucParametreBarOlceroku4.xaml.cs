@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Threading.Tasks;
 using System.ComponentModel;
-using BRIRAVAN.Command;
 
 namespace BRIRAVAN
 {

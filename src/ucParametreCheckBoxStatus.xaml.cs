@@ -17,7 +17,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using System.Timers;
 using Application = System.Windows.Application;
-using static EasyModbus.ModbusServer;
 
 namespace BRIRAVAN
 {

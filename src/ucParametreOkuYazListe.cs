@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using BRIRAVAN.TumParametreler;
 
 
 namespace BRIRAVAN

@@ -18,7 +18,7 @@ namespace BRIRAVAN
     public partial class ucParametreSpeedLevel : UserControl, INotifyPropertyChanged
     {
         /// <summary>
-        /// When true, Custom_CihazDegeriOku returns true without reading the register, so the
+        /// When true, Custom_CihazDegeriOkuAsync returns true without reading the register, so the
         /// slider keeps the value the operator is setting.
         /// </summary>
         bool YazmaIslemiYapOkumayiKapat;
@@ -127,7 +127,7 @@ namespace BRIRAVAN
 		/// Reads the register and multiplies it by Custom_Scaling: raw 75 with scaling 0.5 gives
 		/// 37.5. Returns false only when the read fails, and the slider is then left unchanged.
 		/// </summary>
-		public async Task<bool> Custom_CihazDegeriOku()
+		public async Task<bool> Custom_CihazDegeriOkuAsync()
         {
             if (YazmaIslemiYapOkumayiKapat)
             {
@@ -157,7 +157,7 @@ namespace BRIRAVAN
 
         private async void BtnOku_OnClick(object sender, RoutedEventArgs e)
         {
-            await Custom_CihazDegeriOku();
+            await Custom_CihazDegeriOkuAsync();
         }
 
         /// <summary>
@@ -359,7 +359,7 @@ namespace BRIRAVAN
 
         private void RotaryControl_Grafik_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            // Clearing the flag lets Custom_CihazDegeriOku read the device again.
+            // Clearing the flag lets Custom_CihazDegeriOkuAsync read the device again.
             YazmaIslemiYapOkumayiKapat = false;
         }
     }
