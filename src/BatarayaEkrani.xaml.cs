@@ -306,7 +306,7 @@ namespace BRIRAVAN
         {
             foreach (EkranParametresi item in EkranParametreListesi)
             {
-                bool bekleme = false;
+                bool bekleme = true;
 
                 switch (item.ParametreNesneTuru)
                 {
@@ -343,7 +343,7 @@ namespace BRIRAVAN
                     default:
                         break;
                 }
-                // A failed or skipped read returns false here. If continuous reading is running,
+                // A failed read returns false here; a skipped one stays true. If continuous reading is running,
                 // that click toggles it off, and the worker stops on its next check.
                 if (!bekleme)
                 {

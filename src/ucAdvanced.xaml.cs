@@ -734,14 +734,14 @@ namespace BRIRAVAN
 
         /// <summary>
         /// toggleSW true is the continuous-read pass, which reads only read-only types (decimal,
-        /// list, gauge). readAllStatus true with toggleSW false reads every type. Entries of other
-        /// types and all skipped cases count as not read.
+        /// list, gauge). readAllStatus true with toggleSW false reads every type. Skipped entries
+        /// do not count as failed reads.
         /// </summary>
         private async void DegerleriOku(bool toggleSW, bool readAllStatus)
         {
             foreach (EkranParametresi eParam in EkranParametreListesi)
             {
-                bool readSucsess = false;
+                bool readSucsess = true;
 
                 switch (eParam.ParametreNesneTuru)
                 {
@@ -789,7 +789,7 @@ namespace BRIRAVAN
                         break;
                 }
 
-                // A failed or skipped read while continuous reading is running calls the toggle,
+                // A failed read while continuous reading is running calls the toggle,
                 // which sets the state to stopped. The worker then exits at its next check.
                 if (!readSucsess && SurekliOkuCalisiyorMu() == SeriPortOkumaDurumu.Calisiyor)
                 {

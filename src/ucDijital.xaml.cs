@@ -904,8 +904,8 @@ namespace BRIRAVAN
         {
             for (Int32 i = 0; i < EkranParametreListesi.Count; i++)
             {
-                // Stays false for any entry this pass skips, the same as a failed read.
-                Boolean sonuc = false;
+                // Stays true for any entry this pass skips, so only a failed read counts.
+                Boolean sonuc = true;
                 switch (EkranParametreListesi[i].ParametreNesneTuru)
                 {
                     case ParametreNesneTurleri.OkuDecimal:
@@ -952,8 +952,8 @@ namespace BRIRAVAN
                         break;
                 }
 
-                // When the result is false and the status converts to 0, the continuous-read
-                // toggle is called. This also happens for entries that were skipped in this pass.
+                // When a read failed and the status converts to 0, the continuous-read toggle is
+                // called.
                 if ((sonuc == false) && ((Int32)SurekliOkuCalisiyorMu() == 0))
                 {
                     Btn_DegerleriSurekliOku_Click();

@@ -874,9 +874,9 @@ namespace BRIRAVAN
         {
             foreach (EkranParametresi ep in EkranParametreListesi)
             {
-                // Starts false for each entry, so skipped entries also count as "not read" in the
+                // Starts true for each entry, so skipped entries do not count as failed reads in the
                 // check below.
-                bool donTExit = false;
+                bool donTExit = true;
                 switch (ep.ParametreNesneTuru)
                 {
                     case ParametreNesneTurleri.OkuDecimal:
@@ -929,8 +929,7 @@ namespace BRIRAVAN
                         break;
                 }
                 // If an entry is not read successfully while polling runs, the toggle is called,
-                // which switches polling off. During polling, read/write entries are skipped and
-                // also leave donTExit false, so they trigger this too.
+                // which switches polling off.
                 if (!donTExit && SurekliOkuCalisiyorMu() == SeriPortOkumaDurumu.Calisiyor)
                 {
                     Btn_DegerleriSurekliOku_Click();

@@ -324,7 +324,7 @@ namespace BRIRAVAN
         {
             foreach (EkranParametresi EkranParametre in this.EkranParametreListesi)
             {
-                bool OkumaSuccess = false;
+                bool OkumaSuccess = true;
                 switch (EkranParametre.ParametreNesneTuru)
                 {
                     case ParametreNesneTurleri.OkuDecimal:
@@ -370,7 +370,7 @@ namespace BRIRAVAN
                         }
                         break;
                 }
-                // While continuous reading is running, a pass that ends with OkumaSuccess false
+                // While continuous reading is running, a failed read (OkumaSuccess false)
                 // toggles the state to Calismiyor. The background loop then stops at its next
                 // check.
                 if (!OkumaSuccess && SurekliOkuCalisiyorMu() == SeriPortOkumaDurumu.Calisiyor)

@@ -85,9 +85,9 @@ namespace BRIRAVAN
                 if (ucKanalParametre.Custom_Secim == true)
                 {
                     aktif += 1;
-                    LabelSecimAdeti.Content = "16/" + aktif.ToString();
                 }
             }
+            LabelSecimAdeti.Content = "16/" + aktif.ToString();
 
             // At 16 selections, unselected rows are disabled so no more than 16 channels can be
             // picked. Selected rows stay enabled so they can still be cleared.

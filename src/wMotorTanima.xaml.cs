@@ -43,7 +43,7 @@ namespace BRIRAVAN
             object readValue;
             csGenel.ReadSingleRegister(FirmwareVersiyonAdresi, DataType.Long, out readValue);
             var strValue = readValue.ToString();
-            strValue = strValue.PadLeft(10 - strValue.Length, '0');
+            strValue = strValue.PadLeft(9, '0');
             // The version digits are cut at fixed positions 1,1,1,2,2,2. For example, 123456789 is
             // shown as V1.2.3.45.67.89.
             Label_FirmwareVersiyon.Content = "V" + strValue.Substring(0, 1) + "." + strValue.Substring(1, 1) + "." + strValue.Substring(2, 1) + "." +
@@ -53,7 +53,7 @@ namespace BRIRAVAN
             object readValue1;
             csGenel.ReadSingleRegister(HardwareVersiyonAdresi, DataType.Long, out readValue1);
             var strValue1 = readValue1.ToString();
-            strValue1 = strValue1.PadLeft(10 - strValue1.Length, '0');
+            strValue1 = strValue1.PadLeft(9, '0');
             // The hardware version skips the character at index 7 and takes index 8 as the
             // revision. For example, 123456789 is shown as V1.2.3.45.67-r.9.
             Label_HardwareVersiyon.Content = "V" + strValue1.Substring(0, 1) + "." + strValue1.Substring(1, 1) + "." + strValue1.Substring(2, 1) + "." +
