@@ -63,6 +63,16 @@ namespace BRIRAVAN.Tests
         }
 
         [Fact]
+        public void The_about_page_finds_its_version_and_no_picture()
+        {
+            // ucHakkimizda
+            DataTable dt = DB.GetDataTable("SELECT [HakkimizdaResim], [Versiyon], [VersiyonTarih] FROM [T_Ayarlar] WHERE [rowid] = 1");
+
+            Assert.True(dt.Rows[0].IsNull("HakkimizdaResim"));
+            Assert.False(string.IsNullOrEmpty(dt.Rows[0]["Versiyon"].ToString()));
+        }
+
+        [Fact]
         public void GetValue_gives_null_when_no_row_matches()
         {
             Assert.Null(DB.GetValue("SELECT IFNULL([Secim], 0) AS Secim FROM [T_CihazParametreEslesme] WHERE [CihazId] = 999 AND [ParametreId] = 1", "Secim"));
