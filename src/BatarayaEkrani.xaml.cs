@@ -343,8 +343,9 @@ namespace BRIRAVAN
                     default:
                         break;
                 }
-                // A failed read returns false here; a skipped one stays true. If continuous reading is running,
-                // that click toggles it off, and the worker stops on its next check.
+                // A failed read returns false here; a skipped one stays true. If continuous
+                // reading is running, that click toggles it off, and the worker stops on its next
+                // check.
                 if (!bekleme)
                 {
                     if (SurekliOkuCalisiyorMu() == SeriPortOkumaDurumu.Calisiyor) Btn_DegerleriSurekliOku_Click();
