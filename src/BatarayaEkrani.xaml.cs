@@ -302,7 +302,7 @@ namespace BRIRAVAN
         /// read-only kinds; readAllStatus true reads every kind. With both false nothing is read,
         /// but each item still sleeps.
         /// </summary>
-        async private void DegerleriOku(bool toggleSW, bool readAllStatus)
+        async private Task DegerleriOku(bool toggleSW, bool readAllStatus)
         {
             foreach (EkranParametresi item in EkranParametreListesi)
             {
@@ -359,9 +359,8 @@ namespace BRIRAVAN
         }
 
         /// <summary>
-        /// Runs until SeriOkuDurumu becomes Calismiyor. DegerleriOku is async void, so it is not
-        /// awaited here: a new pass can start after the sleep even if the previous pass has not
-        /// finished.
+        /// Runs until SeriOkuDurumu becomes Calismiyor. Each pass is waited for, so the next one
+        /// starts only after the sleep that follows the end of the last.
         /// </summary>
         void work1()
         {
@@ -372,7 +371,7 @@ namespace BRIRAVAN
                     break;
                 }
 
-                DegerleriOku(true, false);
+                DegerleriOku(true, false).Wait();
 
                 Thread.Sleep(csGenel.GenelDegerOkuSleepSuresi);
             }

@@ -737,7 +737,7 @@ namespace BRIRAVAN
         /// list, gauge). readAllStatus true with toggleSW false reads every type. Skipped entries
         /// do not count as failed reads.
         /// </summary>
-        private async void DegerleriOku(bool toggleSW, bool readAllStatus)
+        private async Task DegerleriOku(bool toggleSW, bool readAllStatus)
         {
             foreach (EkranParametresi eParam in EkranParametreListesi)
             {
@@ -818,7 +818,7 @@ namespace BRIRAVAN
                 {
                     return;
                 }
-                DegerleriOku(true, false);
+                DegerleriOku(true, false).Wait();
                 Thread.Sleep(csGenel.GenelDegerOkuSleepSuresi);
             }
         }

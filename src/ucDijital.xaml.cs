@@ -900,7 +900,7 @@ namespace BRIRAVAN
         /// loop uses. readAllStatus true with toggleSW false reads every type. With both false
         /// nothing is read.
         /// </summary>
-        private async void DegerleriOku(Boolean toggleSW, Boolean readAllStatus)
+        private async Task DegerleriOku(Boolean toggleSW, Boolean readAllStatus)
         {
             for (Int32 i = 0; i < EkranParametreListesi.Count; i++)
             {
@@ -976,7 +976,7 @@ namespace BRIRAVAN
                 {
                     return;
                 }
-                DegerleriOku(true, false);
+                DegerleriOku(true, false).Wait();
                 // Pause between whole passes, separate from the per-parameter pause in
                 // DegerleriOku.
                 Thread.Sleep(csGenel.GenelDegerOkuSleepSuresi);

@@ -870,7 +870,7 @@ namespace BRIRAVAN
         /// YarimRadyalGrafik). toggleSW false with readAllStatus true reads every kind. With both
         /// false, nothing is read but the per-entry pause still runs.
         /// </summary>
-        private async void DegerleriOku(bool toggleSW, bool readAllStatus)
+        private async Task DegerleriOku(bool toggleSW, bool readAllStatus)
         {
             foreach (EkranParametresi ep in EkranParametreListesi)
             {
@@ -954,7 +954,7 @@ namespace BRIRAVAN
                 {
                     return;
                 }
-                DegerleriOku(true, false);
+                DegerleriOku(true, false).Wait();
                 // The pause between passes comes on top of the per-entry pauses inside
                 // DegerleriOku.
                 Thread.Sleep(csGenel.GenelDegerOkuSleepSuresi);

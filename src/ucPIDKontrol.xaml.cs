@@ -320,7 +320,7 @@ namespace BRIRAVAN
         /// never refreshes their values. Every entry in the list is visited, whether or not its
         /// widget is visible.
         /// </summary>
-        private async void DegerleriOku(bool toggleSW, bool readAllStatus)
+        private async Task DegerleriOku(bool toggleSW, bool readAllStatus)
         {
             foreach (EkranParametresi EkranParametre in this.EkranParametreListesi)
             {
@@ -384,9 +384,8 @@ namespace BRIRAVAN
         }
         /// <summary>
         /// This is the body of the continuous-read thread. The state flag is checked only at the
-        /// start of each pass, so after a stop request one more pass may still start. DegerleriOku
-        /// is async void and is not awaited here, so the sleep begins once the first await inside
-        /// it yields, not when the pass has finished.
+        /// start of each pass, so after a stop request the pass under way still finishes. Each pass
+        /// is waited for, so the sleep begins when the pass has finished.
         /// </summary>
         private void work1()
         {
@@ -396,7 +395,7 @@ namespace BRIRAVAN
                 {
                     break;
                 }
-                this.DegerleriOku(true, false);
+                this.DegerleriOku(true, false).Wait();
                 Thread.Sleep(csGenel.GenelDegerOkuSleepSuresi);
             }
         }

@@ -172,7 +172,10 @@ namespace BRIRAVAN
 
         private void UpdateUI( Color color)
         {
+            // The brush is frozen so a brush created on this thread can be handed to the UI
+            // thread.
             SolidColorBrush NewColor = new SolidColorBrush(color);
+            NewColor.Freeze();
             var uiElements = new List<Control> 
             { 
                 this.Label_ParemetreAdi, 

@@ -102,9 +102,10 @@ namespace BRIRAVAN
 
         private async Task work1()
         {
-            // Polling runs only while this screen is the active page; on any other page the first
-            // tick stops the timer, and UserControl_Loaded starts it again.
-            if (csGenel.AktifSayfa is ucStatus)
+            // Polling runs only while this screen is the active page. A dialog over it keeps the
+            // timer; once the page is unloaded the first tick stops it, and UserControl_Loaded
+            // starts it again.
+            if (csGenel.AktifSayfa == this)
             {
                 var errorTask = TabControl_ErrorList_RegisterOkuAsync();
                 var warningTask = TabControl_WarningList_RegisterOkuAsync();
@@ -116,7 +117,7 @@ namespace BRIRAVAN
                 // link can let the next tick start before this one has completed.
                 await Task.WhenAll(errorTask, warningTask, statusTask, inputTask);
             }
-            else
+            else if (!IsLoaded)
             {
                 if (SeriOku != null)
                 {
