@@ -102,10 +102,10 @@ namespace BRIRAVAN
 
         private async Task work1()
         {
-            // Polling runs only while this screen is the active page. A dialog over it keeps the
-            // timer; once the page is unloaded the first tick stops it, and UserControl_Loaded
+            // Polling runs only while this screen is the loaded active page. A dialog over it keeps
+            // the timer; once the page is unloaded the first tick stops it, and UserControl_Loaded
             // starts it again.
-            if (csGenel.AktifSayfa == this)
+            if (csGenel.AktifSayfa == this && IsLoaded)
             {
                 var errorTask = TabControl_ErrorList_RegisterOkuAsync();
                 var warningTask = TabControl_WarningList_RegisterOkuAsync();
