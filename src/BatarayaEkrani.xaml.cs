@@ -265,7 +265,7 @@ namespace BRIRAVAN
                 }
             }
 
-            // When nothing is visible, the write button keeps whatever visibility it already had.
+            // When nothing is visible, the write button is hidden.
             if (sonuc.Length > 0)
             {
                 sonuc = sonuc.Substring(1, sonuc.Length - 1);
@@ -279,6 +279,7 @@ namespace BRIRAVAN
                 if (int.Parse(varmimu.ToString()) > 0) Btn_DegerleriYaz.Visibility = Visibility.Visible;
                 else Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
             }
+            else Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
 
             DegerleriOku(false, true);
         }
@@ -351,10 +352,9 @@ namespace BRIRAVAN
                     if (SurekliOkuCalisiyorMu() == SeriPortOkumaDurumu.Calisiyor) Btn_DegerleriSurekliOku_Click();
                 }
 
-                // Thread.Sleep inside this async method blocks whichever thread is resuming it,
-                // between every parameter, including the UI thread when called from the button or
-                // EkraniGuncelle.
-                Thread.Sleep(csGenel.GenelDegerOkuAraligiSleepSuresi);
+                // Awaited, so the UI thread is not blocked between parameters when called from the
+                // button or EkraniGuncelle.
+                await Task.Delay(csGenel.GenelDegerOkuAraligiSleepSuresi);
             }
         }
 
@@ -366,7 +366,7 @@ namespace BRIRAVAN
         {
             while (true)
             {
-                if (SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor)
+                if (SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor || SeriOku != Thread.CurrentThread)
                 {
                     break;
                 }
@@ -390,8 +390,11 @@ namespace BRIRAVAN
         {
             if (SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor)
             {
+                // A thread that has not yet seen an earlier stop ends at its next check, as it is
+                // no longer SeriOku, and the new thread waits for it first.
                 SeriOkuDurumu = SeriPortOkumaDurumu.Calisiyor;
-                SeriOku = new Thread(work1) { Priority = csGenel.GenelDegerOkuThreadPriority };
+                Thread onceki = SeriOku;
+                SeriOku = new Thread(() => { onceki?.Join(); work1(); }) { Priority = csGenel.GenelDegerOkuThreadPriority };
 
                 SeriOku.Start();
             }

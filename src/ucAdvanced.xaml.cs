@@ -104,6 +104,7 @@ namespace BRIRAVAN
       ,[RowCount]
       ,[TrueDeger]
       ,[FalseDeger]
+      ,[OkumaAlaniVarsayilanDeger]
   FROM [V_Parametre] 
   WHERE [AdvancedEkrani] = 1 AND [ParametreGizle] = 0
   ORDER BY [ParametreIndex] ASC");
@@ -694,7 +695,7 @@ namespace BRIRAVAN
                 }
             }
 
-            // When no field is visible, the Write button keeps whatever visibility it had before.
+            // When no field is visible, the Write button is hidden.
             if (parametreId.Length > 0)
             {
                 // Types 1 and 3 are the writable decimal and list fields. The Write button appears
@@ -714,6 +715,10 @@ namespace BRIRAVAN
                 {
                     Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
                 }
+            }
+            else
+            {
+                Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
             }
 
             // After the visibility pass, every field is read once, not only the visible ones.
@@ -797,9 +802,9 @@ namespace BRIRAVAN
                 }
 
                 // This pause comes after every entry, including entries that were skipped. It
-                // blocks the calling thread, so a full pass takes at least the entry count times
-                // this interval.
-                Thread.Sleep(csGenel.GenelDegerOkuAraligiSleepSuresi);
+                // does not block the calling thread; a full pass takes at least the entry count
+                // times this interval.
+                await Task.Delay(csGenel.GenelDegerOkuAraligiSleepSuresi);
             }
 
           
@@ -814,7 +819,7 @@ namespace BRIRAVAN
         {
             while (true)
             {
-                if (SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor)
+                if (SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor || SeriOku != Thread.CurrentThread)
                 {
                     return;
                 }
@@ -837,7 +842,10 @@ namespace BRIRAVAN
         {
             if (SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor)
             {
-                SeriOkuDurumu = SeriPortOkumaDurumu.Calisiyor; SeriOku = new Thread(work1) { Priority = csGenel.GenelDegerOkuThreadPriority }; SeriOku.Start();
+                // A worker that has not yet seen an earlier stop ends at its next check, as it is
+                // no longer SeriOku, and the new thread waits for it first.
+                Thread onceki = SeriOku;
+                SeriOkuDurumu = SeriPortOkumaDurumu.Calisiyor; SeriOku = new Thread(() => { onceki?.Join(); work1(); }) { Priority = csGenel.GenelDegerOkuThreadPriority }; SeriOku.Start();
             }
             else
             {

@@ -278,6 +278,10 @@ namespace BRIRAVAN
                     Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
                 }
             }
+            else
+            {
+                Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
+            }
 
             // The read is not awaited, so loading continues while the device is read one field at
             // a time.

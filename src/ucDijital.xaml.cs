@@ -848,7 +848,7 @@ namespace BRIRAVAN
                 }
             }
 
-            // When nothing is visible the write button keeps whatever visibility it already had.
+            // When nothing is visible the write button is hidden.
             if (IdList.Length > 0)
             {
                 // Substring(1) drops the leading comma, so ",3,7" becomes "3,7" for the IN list.
@@ -865,6 +865,10 @@ namespace BRIRAVAN
                 {
                     Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
                 }
+            }
+            else
+            {
+                Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
             }
             // Runs a full read (toggleSW false, readAllStatus true) so every visible type gets a
             // value once.
@@ -960,19 +964,20 @@ namespace BRIRAVAN
                 }
                 // Waits between reads of consecutive parameters. A list of n entries waits n times
                 // per pass.
-                Thread.Sleep(csGenel.GenelDegerOkuAraligiSleepSuresi);
+                await Task.Delay(csGenel.GenelDegerOkuAraligiSleepSuresi);
             }
         }
 
         /// <summary>
-        /// Runs on a pool thread started by Btn_DegerleriSurekliOku_Click. It repeats read-only
-        /// passes until the status is Calismiyor, which is checked only at the top of each pass.
+        /// Runs on the thread started by Btn_DegerleriSurekliOku_Click. It repeats read-only
+        /// passes until the status is Calismiyor or a newer thread has replaced it, which is
+        /// checked only at the top of each pass.
         /// </summary>
         private void work1()
         {
             while (true)
             {
-                if ((SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor))
+                if ((SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor) || SeriOku != Thread.CurrentThread)
                 {
                     return;
                 }
@@ -992,7 +997,7 @@ namespace BRIRAVAN
         /// Toggles continuous reading: a running loop is told to stop, and a stopped one is
         /// started. Calling it twice starts and then stops.
         /// </summary>
-        public async void Btn_DegerleriSurekliOku_Click()
+        public void Btn_DegerleriSurekliOku_Click()
         {
             if (!(SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor))
             {
@@ -1000,10 +1005,13 @@ namespace BRIRAVAN
             }
             else
             {
-                // The status is set before the task starts, so work1 sees Calisiyor on its first
-                // check.
+                // The status is set before the thread starts, so work1 sees Calisiyor on its first
+                // check. The new thread first waits for a loop that has not yet seen the stop,
+                // which ends at its next check, as it is no longer SeriOku.
                 SeriOkuDurumu = SeriPortOkumaDurumu.Calisiyor;
-                await Task.Run(() => work1());
+                Thread onceki = SeriOku;
+                SeriOku = new Thread(() => { onceki?.Join(); work1(); });
+                SeriOku.Start();
             }
         }
 

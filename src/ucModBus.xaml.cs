@@ -326,8 +326,7 @@ namespace BRIRAVAN
             if (paramIDList.Length > 0)
             {
                 // Counts the selected parameters of type 1 or 3, the editable decimal and the
-                // editable list. When nothing is selected, this block is skipped and the button
-                // stays as it was.
+                // editable list. When nothing is selected, the button is hidden below.
                 result = DB.GetValue("SELECT COUNT([rowid]) AS SONUC FROM [T_Parametre] WHERE ([ParametreTuruNesnesi] = 1 OR [ParametreTuruNesnesi] = 3) AND [rowid] IN (" + paramIDList.Substring(1, paramIDList.Length - 1)+ ")", "SONUC");
 
                 if (result == null)
@@ -343,6 +342,10 @@ namespace BRIRAVAN
                 {
                     Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
                 }
+            }
+            else
+            {
+                Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
             }
 
             

@@ -79,6 +79,7 @@ namespace BRIRAVAN
       ,[RowCount]
       ,[TrueDeger]
       ,[FalseDeger]
+      ,[OkumaAlaniVarsayilanDeger]
   FROM [V_Parametre] 
   WHERE [MotorEkrani] = 1 AND [ParametreGizle] = 0
   ORDER BY [ParametreIndex] ASC");
@@ -478,7 +479,7 @@ namespace BRIRAVAN
                 }
             }
 
-            // When nothing is selected, the write button keeps whatever visibility it already had.
+            // When nothing is selected, the write button is hidden.
             if (seciliParametrelerIdListesi.Length > 0)
             {
                 object retPrlmCount = DB.GetValue("SELECT COUNT([rowid]) AS SONUC FROM [T_Parametre] WHERE ([ParametreTuruNesnesi] = " + ((int)ParametreNesneTurleri.OkuYazDecimal).ToString() + " OR [ParametreTuruNesnesi] = " + ((int)ParametreNesneTurleri.OkuYazListe).ToString() + ") AND [rowid] IN (" + seciliParametrelerIdListesi.Substring(1, seciliParametrelerIdListesi.Length - 1) + ")", "SONUC");
@@ -496,6 +497,10 @@ namespace BRIRAVAN
                 {
                     Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
                 }
+            }
+            else
+            {
+                Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
             }
             // This call is not awaited. It returns at its first await and the read pass carries on
             // in the background.

@@ -47,6 +47,7 @@ namespace BRIRAVAN
                 "\r\n      ,[RowCount]" +
                 "\r\n      ,[TrueDeger]" +
                 "\r\n      ,[FalseDeger]" +
+                "\r\n      ,[OkumaAlaniVarsayilanDeger]" +
                 "\r\n  FROM [V_Parametre] " +
                 "\r\n  WHERE [CikislarEkrani] = 1 AND [ParametreGizle] = 0" +
                 "\r\n  ORDER BY [ParametreIndex] ASC"
@@ -203,8 +204,6 @@ namespace BRIRAVAN
                             }
                             case (int)ParametreNesneTurleri.OkuYazRadyal:
                             {
-                                // This case reads OkumaAlaniVarsayilanDeger, which is not in the
-                                // SELECT list above. The DataRow only holds the selected columns.
                                 var ucPORG = new ucParametreSpeedLevel
                                 {
                                     Name = "Parametre" + rowId,
@@ -827,7 +826,7 @@ namespace BRIRAVAN
                     }
                 }
             }
-            // When nothing is selected, the Write button keeps whatever visibility it already had.
+            // When nothing is selected, the Write button is hidden.
             if (paramIDs.Length > 0)
             {
                 // Substring(1) drops the leading comma, so ",12,15" becomes "12,15" for the IN
@@ -841,6 +840,10 @@ namespace BRIRAVAN
                 {
                     Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
                 }
+            }
+            else
+            {
+                Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
             }
             // One full read of all kinds after visibility is set. Hidden controls are still read
             // because the list is not filtered.
@@ -935,10 +938,10 @@ namespace BRIRAVAN
                     Btn_DegerleriSurekliOku_Click();
                 }
 
-                // Blocks the calling thread for the configured interval after every entry, read or
-                // skipped. A full pass therefore takes at least the entry count times this
-                // interval.
-                Thread.Sleep(csGenel.GenelDegerOkuAraligiSleepSuresi);
+                // Waits the configured interval after every entry, read or skipped, without
+                // blocking the calling thread. A full pass therefore takes at least the entry
+                // count times this interval.
+                await Task.Delay(csGenel.GenelDegerOkuAraligiSleepSuresi);
             }
         }
 
@@ -950,7 +953,7 @@ namespace BRIRAVAN
         {
             while (true)
             {
-                if (SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor)
+                if (SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor || SeriOku != Thread.CurrentThread)
                 {
                     return;
                 }
@@ -979,8 +982,11 @@ namespace BRIRAVAN
             if (SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor)
             {
                 // The flag is set before the thread starts, so work1's first check sees Calisiyor.
+                // A loop that has not yet seen an earlier stop ends at its next check, as it is no
+                // longer SeriOku, and the new thread waits for it first.
                 SeriOkuDurumu = SeriPortOkumaDurumu.Calisiyor;
-                SeriOku = new Thread(work1)
+                Thread onceki = SeriOku;
+                SeriOku = new Thread(() => { onceki?.Join(); work1(); })
                 {
                     Priority = csGenel.GenelDegerOkuThreadPriority
                 };

@@ -267,7 +267,7 @@ namespace BRIRAVAN
 
             // TumParIDler is built as ",4,7", so Substring(1) drops the leading comma to give
             // "4,7" for the IN list. When no parameter is selected, this block is skipped and the
-            // write button keeps whatever visibility it already had.
+            // write button is hidden.
             if (TumParIDler.Length > 0)
             {
                 // The write button is shown only if at least one selected parameter is an editable
@@ -286,6 +286,10 @@ namespace BRIRAVAN
                 {
                     Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
                 }
+            }
+            else
+            {
+                Btn_DegerleriYaz.Visibility = Visibility.Collapsed;
             }
 
             // The full read covers every built parameter, including the collapsed ones.
@@ -379,7 +383,7 @@ namespace BRIRAVAN
                 }
                 // The pause follows every entry, including entries whose read was skipped. A full
                 // pass therefore lasts at least the entry count times this interval.
-                Thread.Sleep(csGenel.GenelDegerOkuAraligiSleepSuresi);
+                await Task.Delay(csGenel.GenelDegerOkuAraligiSleepSuresi);
             }
         }
         /// <summary>
@@ -391,7 +395,7 @@ namespace BRIRAVAN
         {
             while (true)
             {
-                if ((this.SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor))
+                if ((this.SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor) || this.SeriOku != Thread.CurrentThread)
                 {
                     break;
                 }
@@ -440,8 +444,11 @@ namespace BRIRAVAN
         {
             if (this.SeriOkuDurumu == SeriPortOkumaDurumu.Calismiyor)
             {
+                // A thread that has not yet seen an earlier stop ends at its next check, as it is
+                // no longer SeriOku, and the new thread waits for it first.
                 this.SeriOkuDurumu = SeriPortOkumaDurumu.Calisiyor;
-                this.SeriOku = new Thread(new ThreadStart(this.work1));
+                Thread onceki = this.SeriOku;
+                this.SeriOku = new Thread(() => { onceki?.Join(); this.work1(); });
                 this.SeriOku.Priority = csGenel.GenelDegerOkuThreadPriority;
                 this.SeriOku.Start();
             }
