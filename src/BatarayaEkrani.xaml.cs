@@ -410,6 +410,11 @@ namespace BRIRAVAN
         {
             foreach (EkranParametresi item in EkranParametreListesi)
             {
+                // A parameter hidden for this driver is not written.
+                if (((UserControl)item.Nesne).Visibility != Visibility.Visible)
+                {
+                    continue;
+                }
                 switch (item.ParametreNesneTuru)
                 {
                     case ParametreNesneTurleri.OkuYazDecimal:

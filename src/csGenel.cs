@@ -840,21 +840,21 @@ namespace BRIRAVAN
                     switch (ParametreDataType)
                     {
                         case DataType.Short:
-                            // For Short and Word, the write value is built from an int, and only
-                            // the first register of the reply is kept as the read result.
-                            WValue = ModbusClient.ConvertIntToRegisters(Convert.ToInt32(WriteValue));
+                            // For Short and Word, only the low register of the int is written, and
+                            // the one register of the reply is decoded as the read result.
+                            WValue = new int[] { ModbusClient.ConvertIntToRegisters(Convert.ToInt32(WriteValue))[0] };
                             System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
-                                RValue = Modbus.ReadWriteMultipleRegisters(NewAddress, DataTypeToQuantity(ParametreDataType), NewAddress, WValue)[0];
+                                RValue = ModbusClient.ConvertRegistersToInt16(Modbus.ReadWriteMultipleRegisters(NewAddress, DataTypeToQuantity(ParametreDataType), NewAddress, WValue));
                             }));
                             WriteValueHexCode = Convert.ToInt16(WriteValue).ToString("X");
                             ReadValueHexCode = Convert.ToInt16(RValue).ToString("X");
                             break;
                         case DataType.Word:
-                            WValue = ModbusClient.ConvertIntToRegisters(Convert.ToInt32(WriteValue));
+                            WValue = new int[] { ModbusClient.ConvertIntToRegisters(Convert.ToInt32(WriteValue))[0] };
                             System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
-                                RValue = Modbus.ReadWriteMultipleRegisters(NewAddress, DataTypeToQuantity(ParametreDataType), NewAddress, WValue)[0];
+                                RValue = ModbusClient.ConvertRegistersToUInt16(Modbus.ReadWriteMultipleRegisters(NewAddress, DataTypeToQuantity(ParametreDataType), NewAddress, WValue));
                             }));
                             WriteValueHexCode = Convert.ToUInt16(WriteValue).ToString("X");
                             ReadValueHexCode = Convert.ToUInt16(RValue).ToString("X");
@@ -877,7 +877,7 @@ namespace BRIRAVAN
                                 // unsigned hex. For example, a reply of -1 logs as 0xFFFFFFFF.
                                 RValue = ModbusClient.ConvertRegistersToInt(Modbus.ReadWriteMultipleRegisters(NewAddress, DataTypeToQuantity(ParametreDataType), NewAddress, WValue));
                             }));
-                            ReadValueHexCode = Convert.ToUInt32(RValue).ToString("X");
+                            ReadValueHexCode = unchecked((uint)RValue).ToString("X");
                             break;
                         default:
                             ReadValue = 0;

@@ -861,6 +861,11 @@ namespace BRIRAVAN
         {
             foreach (EkranParametresi eParam in EkranParametreListesi)
             {
+                // A parameter hidden for this driver is not written.
+                if (((UserControl)eParam.Nesne).Visibility != Visibility.Visible)
+                {
+                    continue;
+                }
                 switch (eParam.ParametreNesneTuru)
                 {
                     case ParametreNesneTurleri.OkuYazDecimal:

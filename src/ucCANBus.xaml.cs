@@ -417,10 +417,12 @@ namespace BRIRAVAN
                 {
                     await DegerleriOku(true, false);
                 }
-                catch
+                catch (Exception ex)
                 {
                     if (SeriOkuDurumu == SeriPortOkumaDurumu.Calisiyor)
                         SeriOkuDurumu = SeriPortOkumaDurumu.Calismiyor;
+                    // The cause is shown in the status line.
+                    Dispatcher.Invoke(() => wAnaSayfa.CatchErrorStatus(ex.Message, false));
                 }
 
                 try
@@ -469,6 +471,11 @@ namespace BRIRAVAN
             bool RetVal = true;
             foreach (var item in EkranParametreListesi)
             {
+                // A parameter hidden for this driver is not written.
+                if (((UserControl)item.Nesne).Visibility != Visibility.Visible)
+                {
+                    continue;
+                }
                 // UC'nin deðerlerini yaz
                 switch (item.ParametreNesneTuru)
                 {

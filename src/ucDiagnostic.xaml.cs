@@ -347,19 +347,30 @@ namespace BRIRAVAN
             await DegerleriOku();
         }
 
-        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        private async void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             // WPF raises Loaded again each time the control re-enters the visual tree. The flag
             // limits the full writable read to once per load, and Unloaded clears it so the next
             // load reads again.
+            Task ilkOkuma = Task.CompletedTask;
             if (!ilkOkumaYapildi)
             {
                 ilkOkumaYapildi = true; // Bir daha çalışmasını engelle
-                DegerleriOkuSayfaYuklendiginde();
+                ilkOkuma = DegerleriOkuSayfaYuklendiginde();
             }
 
             // Ana okuma prosesi başlasın.
             StartReadingProcess();
+
+            // The load-time read is awaited last, so a failure that ends it is shown, not lost.
+            try
+            {
+                await ilkOkuma;
+            }
+            catch (Exception ex)
+            {
+                wAnaSayfa.CatchErrorStatus(ex.Message, false);
+            }
         }
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
@@ -514,6 +525,11 @@ namespace BRIRAVAN
         {
             foreach (var item in EkranParametreListesi)
             {
+                // A parameter hidden for this driver is not written.
+                if (((UserControl)item.Nesne).Visibility != Visibility.Visible)
+                {
+                    continue;
+                }
                 switch (item.ParametreNesneTuru)
                 {
                     case ParametreNesneTurleri.OkuYazDecimal:

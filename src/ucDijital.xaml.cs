@@ -1023,6 +1023,11 @@ namespace BRIRAVAN
         {
             for (Int32 i = 0; i < EkranParametreListesi.Count; i++)
             {
+                // A parameter hidden for this driver is not written.
+                if (((UserControl)EkranParametreListesi[i].Nesne).Visibility != Visibility.Visible)
+                {
+                    continue;
+                }
                 switch (EkranParametreListesi[i].ParametreNesneTuru)
                 {
                     case ParametreNesneTurleri.OkuYazDecimal:

@@ -13,6 +13,8 @@ namespace BRIRAVAN
     {
         // CancellationTokenSource for the long-running task.
         private CancellationTokenSource _cancellationTokenSource;
+        // EkraniGuncelle's full read, which the polling loop waits for before its first pass.
+        private Task IlkOkuma = Task.CompletedTask;
 
         // Okunacak parametre objeleri içinde ID değeri yer almaktadır.
         private readonly List<EkranParametresi> EkranParametreListesi = new List<EkranParametresi>(); 
@@ -351,7 +353,7 @@ namespace BRIRAVAN
             
 
             // Degerleri oku
-            DegerleriOku(false, true);
+            IlkOkuma = DegerleriOku(false, true);
 
 
         }
@@ -490,6 +492,18 @@ namespace BRIRAVAN
         /// </summary>
         private async Task Work1Async(CancellationToken token)
         {
+            // The full read of EkraniGuncelle ends first, so the two do not query the device
+            // together; its exception ends polling as a failed pass does.
+            try
+            {
+                await IlkOkuma;
+            }
+            catch (Exception ex)
+            {
+                SeriOkuDurumu = SeriPortOkumaDurumu.Calismiyor;
+                Dispatcher.Invoke(() => wAnaSayfa.CatchErrorStatus(ex.Message, false));
+            }
+
             while (!token.IsCancellationRequested)
             {
                 // Stopping by state alone does not cancel the token, so the state is checked here
@@ -503,14 +517,16 @@ namespace BRIRAVAN
                 {
                     await this.DegerleriOku(true, false);
                 }
-                catch
+                catch (Exception ex)
                 {
-                    // An exception ends polling through the state flag. The loop still runs the
-                    // delay below before it checks the state and exits.
+                    // An exception ends polling through the state flag and is shown in the status
+                    // line. The loop still runs the delay below before it checks the state and
+                    // exits.
                     if (SeriOkuDurumu == SeriPortOkumaDurumu.Calisiyor)
                     {
                         SeriOkuDurumu = SeriPortOkumaDurumu.Calismiyor;
                     }
+                    Dispatcher.Invoke(() => wAnaSayfa.CatchErrorStatus(ex.Message, false));
                 }
 
                 try
@@ -567,6 +583,11 @@ namespace BRIRAVAN
 
             for (int i = 0; i < EkranParametreListesi.Count; i++)
             {
+                // A parameter hidden for this driver is not written.
+                if (((UserControl)EkranParametreListesi[i].Nesne).Visibility != Visibility.Visible)
+                {
+                    continue;
+                }
                 // Starts as true so that types which are not written never stop the loop.
                 sonuc = true;
 

@@ -669,6 +669,11 @@ namespace BRIRAVAN
         {
             foreach (EkranParametresi eP in this.EkranParametreListesi)
             {
+                // A parameter hidden for this driver is not written.
+                if (((UserControl)eP.Nesne).Visibility != Visibility.Visible)
+                {
+                    continue;
+                }
                 switch (eP.ParametreNesneTuru)
                 {
                     case ParametreNesneTurleri.OkuYazDecimal:

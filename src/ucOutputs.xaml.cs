@@ -1001,13 +1001,17 @@ namespace BRIRAVAN
         }
 
         /// <summary>
-        /// Writes read/write decimal and list values in list order. Hidden controls are included
-        /// because the list is not filtered by visibility.
+        /// Writes read/write decimal and list values in list order. Hidden controls are skipped.
         /// </summary>
         private async void Btn_DegerleriYaz_Click(object sender, RoutedEventArgs e)
         {
             foreach (EkranParametresi ep in EkranParametreListesi)
             {
+                // A parameter hidden for this driver is not written.
+                if (((UserControl)ep.Nesne).Visibility != Visibility.Visible)
+                {
+                    continue;
+                }
                 switch (ep.ParametreNesneTuru)
                 {
                     case ParametreNesneTurleri.OkuYazDecimal:

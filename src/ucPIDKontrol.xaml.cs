@@ -416,6 +416,11 @@ namespace BRIRAVAN
         {
             foreach (EkranParametresi EkranParametre in this.EkranParametreListesi)
             {
+                // A parameter hidden for this driver is not written.
+                if (((UserControl)EkranParametre.Nesne).Visibility != Visibility.Visible)
+                {
+                    continue;
+                }
                 switch (EkranParametre.ParametreNesneTuru)
                 {
                     case ParametreNesneTurleri.OkuYazDecimal:

@@ -451,14 +451,14 @@ namespace BRIRAVAN
 
             string value = csGenel.DataTypeValueToBinary(DataType.Word, result.Value);
             // The 16-bit register is shown as a binary string and padded to at least 10
-            // characters. value[0] is the leftmost character, so which bit it is depends on the
-            // string length DataTypeValueToBinary returns; only that character is cleared and the
-            // rest are written back unchanged.
+            // characters. value[bit] is bit 9, counted from the right whatever the string length;
+            // only that character is cleared and the rest are written back unchanged.
             value = value.PadLeft(10, '0');
+            int bit = value.Length - 10;
 
-            if (value[0] == '1')
+            if (value[bit] == '1')
             {
-                value = "0" + value.Substring(1, 9);
+                value = value.Substring(0, bit) + "0" + value.Substring(bit + 1);
 
                 // Base-2 parse back to an integer, e.g. "0100000001" becomes 257.
                 int Value = Convert.ToInt32(value, 2);

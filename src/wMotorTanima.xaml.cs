@@ -42,7 +42,7 @@ namespace BRIRAVAN
             /* Firmware versiyonu okunuyor */
             object readValue;
             csGenel.ReadSingleRegister(FirmwareVersiyonAdresi, DataType.Long, out readValue);
-            var strValue = readValue.ToString();
+            var strValue = Convert.ToString(readValue);
             strValue = strValue.PadLeft(9, '0');
             // The version digits are cut at fixed positions 1,1,1,2,2,2. For example, 123456789 is
             // shown as V1.2.3.45.67.89.
@@ -52,7 +52,7 @@ namespace BRIRAVAN
             /* Hardware versiyonu okunuyor */
             object readValue1;
             csGenel.ReadSingleRegister(HardwareVersiyonAdresi, DataType.Long, out readValue1);
-            var strValue1 = readValue1.ToString();
+            var strValue1 = Convert.ToString(readValue1);
             strValue1 = strValue1.PadLeft(9, '0');
             // The hardware version skips the character at index 7 and takes index 8 as the
             // revision. For example, 123456789 is shown as V1.2.3.45.67-r.9.

@@ -27,11 +27,13 @@ namespace BRIRAVAN
                                                            " WHEN 1 THEN [Adi_Tr] WHEN 2 THEN [Adi_En_US] " +
                                                            "END AS Adi, IslemTamamlandi FROM [T_EsnekListe] WHERE [TipId] = 1 ORDER BY Deger ASC");
             // Not awaited. Polling starts right away, so early ticks may read the status from
-            // before the start command lands.
+            // before the start command lands; a failed start is shown in the list.
             WriteStartCommandAsync();
             dispatcherTimer.Tick += dispatcherTimer_Tick;
             dispatcherTimer.Interval = new TimeSpan(0, 0, 0, 1); /* 1 saniyede bir */
             dispatcherTimer.Start();
+            // Closing the window by any means stops the polling.
+            Closed += (sender, e) => dispatcherTimer.Stop();
         }
 
         private void brd_Surukle_MouseDown(object sender, MouseButtonEventArgs e)
@@ -60,7 +62,8 @@ namespace BRIRAVAN
                     var IslemAdi = DataTable_HALLIslemDurumlari.Rows[diD]["Adi"].ToString();
                     var islemTamamlandi = DataTable_HALLIslemDurumlari.Rows[diD]["IslemTamamlandi"].ToString();
                     ListBox_HallSensorCalismaDurumu.Items.Add($"{DateTime.Now:HH:mm:ss} {IslemAdi}");
-                    if (bool.TryParse(islemTamamlandi, out bool sonuc) && sonuc)
+                    // A tick whose read overlapped the one that already stopped the timer does nothing.
+                    if (bool.TryParse(islemTamamlandi, out bool sonuc) && sonuc && dispatcherTimer.IsEnabled)
                     {
                         dispatcherTimer.Stop();
                         // With auto-close checked, the stop handler runs at once. Because the
@@ -83,7 +86,11 @@ namespace BRIRAVAN
 
         private async System.Threading.Tasks.Task WriteStartCommandAsync()
         {
-            await csGenel.WriteSingleRegisterAsync(localHALLTanimaStartStopAdresi, DataType.Word, (int)1);
+            OperationResult sonuc = await csGenel.WriteSingleRegisterAsync(localHALLTanimaStartStopAdresi, DataType.Word, (int)1);
+            if (!sonuc.Success)
+            {
+                ListBox_HallSensorCalismaDurumu.Items.Add($"Hata: {sonuc.Value}");
+            }
         }
 
         /// <summary>
