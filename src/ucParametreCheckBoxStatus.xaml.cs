@@ -172,6 +172,7 @@ namespace BRIRAVAN
 
                 if (!bool_OkumaIslemi)
                 {
+                    bool yaziKapat = bool_YaziKapat;
                     if (value == true)
                     {
                         bool_YaziKapat = false;
@@ -179,15 +180,15 @@ namespace BRIRAVAN
                         // handler runs and writes the configured value. If the box already holds
                         // that value, no event fires and nothing is written.
                         Dispatcher.Invoke(() => CheckBoxSecim.IsChecked = true);
-                        bool_YaziKapat = true;
+                        bool_YaziKapat = yaziKapat;
                     }
                     else
                     {
-                        // Same as above for the false state; afterwards the flag stays true, which
-                        // blocks handler writes until something clears it.
+                        // Same as above for the false state; afterwards the flag is back to what
+                        // it was, so a later click still writes.
                         bool_YaziKapat = false;
                         Dispatcher.Invoke(() => CheckBoxSecim.IsChecked = false);
-                        bool_YaziKapat = true;
+                        bool_YaziKapat = yaziKapat;
                     }
                 }
                 CheckBoxDurumuBackChecked?.Invoke(this, null);

@@ -125,9 +125,10 @@ namespace BRIRAVAN
             set
             {
 
-                // Convert.ToInt32 throws when the value does not fit an int, so a DWord reading
-                // above int.MaxValue throws here.
-                CustomOkuInt = Convert.ToInt32(value);
+                // A DWord reading above int.MaxValue lies outside any list and counts as -1,
+                // which TextRefresh leaves alone.
+                long deger = Convert.ToInt64(value);
+                CustomOkuInt = deger > int.MaxValue ? -1 : (int)deger;
                 TextRefresh();
             }
         }

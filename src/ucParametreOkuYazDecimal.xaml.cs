@@ -208,9 +208,8 @@ namespace BRIRAVAN
             var Basarili = false;
             try
             {
-                // Validates the text box, not YazilacakDeger. A caller's value is sent without a
-                // range check whenever the box content is within limits.
-                switch (DecimalTextBoxYazicakDeger.ValueDegerDurumu())
+                // Validates YazilacakDeger itself against the limits, not the text box.
+                switch (YazilacakDeger > Custom_MaxValue ? SayiDegeriGecerlilikDurumu.EnYüksekDegerdenFazla : YazilacakDeger < Custom_MinValue ? SayiDegeriGecerlilikDurumu.EnDusukDegerdenAz : SayiDegeriGecerlilikDurumu.Gecerli)
                 {
                     case SayiDegeriGecerlilikDurumu.Gecerli:
                         Basarili = (await csGenel.WriteSingleRegisterAsync(Custom_Address, Custom_ParametreDataType, Custom_CihazaYazilacakDeger(YazilacakDeger))).Success;

@@ -31,8 +31,8 @@ namespace BRIRAVAN
 
         private void UC_Loaded(object sender, RoutedEventArgs e)
         {
-            DecimalTextBoxYazicakDeger.MinValue = -200000000m;
-            DecimalTextBoxYazicakDeger.MaxValue = 200000000m;
+            DecimalTextBoxYazicakDeger.MinValue = Custom_MinValue;
+            DecimalTextBoxYazicakDeger.MaxValue = Custom_MaxValue;
             // Properties set in XAML are applied before Loaded, so Custom_DataFormat must be set
             // there or before loading to take effect on the box.
             DecimalTextBoxYazicakDeger.OndalikFormat = Custom_DataFormat;
@@ -193,14 +193,15 @@ namespace BRIRAVAN
 
         public int Custom_CihazaYazilacakDeger()
         {
-			// Reads Custom_Text, not the text box. Convert.ToInt32 rounds half to even (2.5 gives
-			// 2, 3.5 gives 4) and throws OverflowException outside the int range.
-			return Convert.ToInt32(this.Custom_Decimal);
+			// Reads Custom_Text, not the text box, and undoes the scaling. Convert.ToInt32 rounds
+			// half to even (2.5 gives 2, 3.5 gives 4) and throws OverflowException outside the int
+			// range.
+			return Convert.ToInt32(this.Custom_Decimal / Custom_Scaling);
         }
 
         public int Custom_CihazaYazilacakDeger(decimal YazilacakDeger)
         {
-            return Convert.ToInt32(YazilacakDeger);
+            return Convert.ToInt32(YazilacakDeger / Custom_Scaling);
         }
 
 
@@ -218,9 +219,13 @@ namespace BRIRAVAN
                     case SayiDegeriGecerlilikDurumu.Gecerli:
 						var writeResult = await csGenel.WriteSingleRegisterAsync(Custom_Address, Custom_ParametreDataType, Custom_CihazaYazilacakDeger());
                         Sonuc = writeResult.Success;
-                        DecimalTextBoxYazicakDeger.SayiDegisikDurumu = SayiDegisiklikDurumu.Normal;
-                        // Raised with null EventArgs, so handlers must not read e.
-                        Custom_CihazaDegerleriYazTetik?.Invoke(this, null);
+                        // Only a successful write marks the box unchanged and raises the event,
+                        // with null EventArgs, so handlers must not read e.
+                        if (Sonuc)
+                        {
+                            DecimalTextBoxYazicakDeger.SayiDegisikDurumu = SayiDegisiklikDurumu.Normal;
+                            Custom_CihazaDegerleriYazTetik?.Invoke(this, null);
+                        }
                         break;
 
                     case SayiDegeriGecerlilikDurumu.EnYüksekDegerdenFazla:
@@ -253,8 +258,8 @@ namespace BRIRAVAN
 
             try
             {
-                // The check uses the text box state, not YazilacakDeger.
-                switch (DecimalTextBoxYazicakDeger.ValueDegerDurumu())
+                // The check uses YazilacakDeger against the configured limits.
+                switch (YazilacakDeger > Custom_MaxValue ? SayiDegeriGecerlilikDurumu.EnYüksekDegerdenFazla : YazilacakDeger < Custom_MinValue ? SayiDegeriGecerlilikDurumu.EnDusukDegerdenAz : SayiDegeriGecerlilikDurumu.Gecerli)
                 {
                     case SayiDegeriGecerlilikDurumu.Gecerli:
 						var writeResult = await csGenel.WriteSingleRegisterAsync(Custom_Address, Custom_ParametreDataType, Custom_CihazaYazilacakDeger(YazilacakDeger));
@@ -296,9 +301,13 @@ namespace BRIRAVAN
 
         private async void BtnYazStart_OnClick(object sender, RoutedEventArgs e)
         {
-            // The text must be a plain integer. Decimals or empty text throw FormatException,
-            // which an async void handler rethrows on the dispatcher.
-            int deger = System.Convert.ToInt32(DecimalTextBoxYazicakDeger.Text);
+            // The text must be a plain integer. Decimals or empty text are reported and nothing is
+            // written.
+            if (!int.TryParse(DecimalTextBoxYazicakDeger.Text, out int deger))
+            {
+                MessageBox.Show(DecimalTextBoxYazicakDeger.Text, Application.Current.Resources["String_Hata"].ToString(), MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
             // Uses a fixed address and type, independent of Custom_Address and
             // Custom_ParametreDataType.
             await csGenel.WriteSingleRegisterAsync(40114, DataType.Long, deger);

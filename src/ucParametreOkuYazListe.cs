@@ -99,13 +99,17 @@ namespace BRIRAVAN
       
 
         /// <summary>
-        /// Writes the selected index as the raw value, without Custom_Scaling. Any exception is
-        /// returned as false.
+        /// Writes the selected index as the raw value, without Custom_Scaling. With no selection
+        /// nothing is written. Any exception is returned as false.
         /// </summary>
         public async Task<bool> Custom_CihazaDegeriYazAsync()
         {
             try
             {
+                if (CustomComboBoxDeger.SelectedIndex < 0)
+                {
+                    return false;
+                }
                 var result = await csGenel.WriteSingleRegisterAsync(Custom_Address, Custom_ParametreDataType, CustomComboBoxDeger.SelectedIndex);
                 if (!result.Success)
                 {

@@ -22,6 +22,11 @@ namespace BRIRAVAN
         /// slider keeps the value the operator is setting.
         /// </summary>
         bool YazmaIslemiYapOkumayiKapat;
+        /// <summary>
+        /// True while a read sets the slider, so Slider_Grafik_ValueChanged does not write the
+        /// read value back.
+        /// </summary>
+        bool OkumaIslemi;
         public event PropertyChangedEventHandler PropertyChanged;
 
         protected virtual void NotifyPropertyChanged(string propertyName)
@@ -52,11 +57,15 @@ namespace BRIRAVAN
         }
         /// <summary>
         /// Runs for every change of Slider_Grafik.Value, including changes made in code, so each of
-        /// those also writes the register.
+        /// those also writes the register, except a change made by a read.
         /// </summary>
         private async void Slider_Grafik_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             UpdateDisplayValue(e.NewValue);
+            if (OkumaIslemi)
+            {
+                return;
+            }
             // The raw register value is the slider value divided by Custom_Scaling and truncated
             // toward zero: 37.8 with scaling 0.5 gives 75. Scaling must not be 0.
             int deger = (int)(e.NewValue / Custom_Scaling);
@@ -66,7 +75,7 @@ namespace BRIRAVAN
 
         public bool Custom_OkuGizle
         {
-            get => BtnOku.IsVisible;
+            get => BtnOku.Visibility == Visibility.Collapsed;
             // True collapses the read button; false shows it.
             set
             {
@@ -88,7 +97,7 @@ namespace BRIRAVAN
         public DataType Custom_ParametreDataType { get; set; }
 
         [Description("Değerin ölçeklendirilmesi"), Category("Ek Özellikler"), DefaultValue(1)]
-        public double Custom_Scaling { get; set; }
+        public double Custom_Scaling { get; set; } = 1;
 
         [Category("Ek Özellikler")]
         public string Custom_Index { get; set; }
@@ -144,12 +153,14 @@ namespace BRIRAVAN
 				sayi *= Custom_Scaling;
 
                 Custom_Double = sayi;
-                // Setting the slider raises Slider_Grafik_ValueChanged, so a successful read also
-                // writes (int)(37.5 / 0.5) = 75 back to the same register. Invoke lets this run
-                // from a non-UI thread and blocks until the value is set.
+                // Setting the slider raises Slider_Grafik_ValueChanged, which OkumaIslemi keeps
+                // from writing the read value back. Invoke lets this run from a non-UI thread and
+                // blocks until the value is set.
                 Dispatcher.Invoke(() =>
 				{
+					OkumaIslemi = true;
 					Slider_Grafik.Value = Custom_Double;
+					OkumaIslemi = false;
                 });
 
 			return true;
@@ -161,7 +172,7 @@ namespace BRIRAVAN
         }
 
         /// <summary>
-        /// Acts only while the left button is held. The value is clamped to 0–100, not to
+        /// Acts only while the left button is held. The value is clamped to
         /// Custom_MinValue/Custom_MaxValue, and RadyalChanged is raised after the write is awaited,
         /// whatever its result.
         /// </summary>
@@ -177,7 +188,7 @@ namespace BRIRAVAN
                 double newValue = CalculateValueFromPosition(position);
 
                 // Değeri kesin sınırlar içinde tut
-                newValue = Math.Max(0, Math.Min(100, newValue));
+                newValue = Math.Max(Custom_MinValue, Math.Min(Custom_MaxValue, newValue));
 
                 // Arayüzü güncelle
                 Slider_Grafik.Value = newValue;
@@ -254,7 +265,7 @@ namespace BRIRAVAN
             double newValue = CalculateValueFromPosition(position);
 
             // Değeri kesin sınırlar içinde tut
-            newValue = Math.Max(0, Math.Min(100, newValue));
+            newValue = Math.Max(Custom_MinValue, Math.Min(Custom_MaxValue, newValue));
 
             // Arayüzü güncelle
             Slider_Grafik.Value = newValue; // Bu, ValueChanged event'ini tetikleyecektir
@@ -319,15 +330,16 @@ namespace BRIRAVAN
                 if (double.TryParse(inputText, NumberStyles.Float, CultureInfo.InvariantCulture, out sayi))
                 {
                     // The value is compared, rounded to one decimal, both before and after
-                    // clamping. With Custom_Double at 100, typing 150 passes this check, is
-                    // clamped to 100, and the second check stops the write.
+                    // clamping to Custom_MinValue/Custom_MaxValue. With Custom_Double at a maximum
+                    // of 100, typing 150 passes this check, is clamped to 100, and the second
+                    // check stops the write.
                     if (Math.Round(sayi, 1) != Custom_Double)
                     {
                         // Sınırlar içinde mi kontrol et ve değeri güncelle
-                        if (sayi < 0)
-                        { sayi = 0; }
-                        else if (sayi > 100)
-                        { sayi = 100; }
+                        if (sayi < Custom_MinValue)
+                        { sayi = Custom_MinValue; }
+                        else if (sayi > Custom_MaxValue)
+                        { sayi = Custom_MaxValue; }
 
                         if (Math.Round(sayi, 1) != Custom_Double)
                         {
@@ -336,11 +348,11 @@ namespace BRIRAVAN
                             int deger = (int)(Custom_Double / Custom_Scaling);
                             await csGenel.WriteSingleRegisterAsync(Custom_Address, Custom_ParametreDataType, deger);
                             // This raises Slider_Grafik_ValueChanged, which formats the text with
-                            // "%". The assignment below then replaces that text with a
-                            // current-culture string, which may use a comma.
+                            // "%". The assignment below then replaces that text with an
+                            // invariant string, which the parse above accepts.
                             Slider_Grafik.Value = Convert.ToDouble(Custom_Double);
                         
-                            Label_GirisDeger.Text = Custom_Double.ToString();
+                            Label_GirisDeger.Text = Custom_Double.ToString(CultureInfo.InvariantCulture);
                             Label_GirisDeger.CaretIndex = Label_GirisDeger.Text.Length; // Move the caret to the end
                         }
                     }

@@ -20,7 +20,7 @@ namespace BRIRAVAN
 
         public bool Custom_OkuGizle
         {
-            get => BtnOku.IsVisible;
+            get => BtnOku.Visibility == Visibility.Collapsed;
             set
             {
                 // Collapsing also takes the button row's 35 from Height (230 → 195). Each true
@@ -44,7 +44,7 @@ namespace BRIRAVAN
         public DataType Custom_ParametreDataType { get; set; }
 
         [Description("Değerin ölçeklendirilmesi"), Category("Ek Özellikler"), DefaultValue(1)]
-        public double Custom_Scaling { get; set; }
+        public double Custom_Scaling { get; set; } = 1;
 
         [Category("Ek Özellikler")]
         public string Custom_Index { get; set; }
@@ -55,7 +55,7 @@ namespace BRIRAVAN
         [Description("En büyük yazılacak değer"), Category("Ek Özellikler")]
         public double Custom_MaxValue
         {
-            get => Custom_MinValue + RotaryControl_Grafik.MajorTickIncrement * RotaryControl_Grafik.NumberOfMajorTicks;
+            get => Custom_MinValue + RotaryControl_Grafik.MajorTickIncrement * (RotaryControl_Grafik.NumberOfMajorTicks - 1);
             // Rounds the span up to a multiple of NumberOfMajorTicks − 1 and sets the tick step:
             // min 0, 11 ticks and value 95 give a step of (95 + 5) / 10 = 10. Set Custom_MinValue
             // first, and keep at least 2 major ticks, or the step becomes NaN or infinite.
