@@ -32,12 +32,8 @@ namespace BRIRAVAN
 
         }
 
-        /// <summary>
-        /// The registered name carries a "Property" suffix, so it differs from the CLR property
-        /// name the XAML binds to by path.
-        /// </summary>
         public static readonly DependencyProperty Custom_BorderThicknessProperty =
-          DependencyProperty.Register("Custom_BorderThicknessProperty",
+          DependencyProperty.Register("Custom_BorderThickness",
             typeof(Thickness),
             typeof(CustomButton),
             new PropertyMetadata(new Thickness(1)));

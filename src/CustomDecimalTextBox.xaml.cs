@@ -21,11 +21,7 @@ namespace BRIRAVAN
         public Brush _Custom_BackgroundOver = (Brush)new BrushConverter().ConvertFromString("#FF535D60");
         public Brush _Custom_Foreground = Brushes.White;
         public Brush _Custom_ForegroundFocus = Brushes.White;
-        /// <summary>
-        /// Registered with TextBox as owner rather than this control, so GetValue on this control
-        /// works but binding by this name follows that ownership.
-        /// </summary>
-        public static readonly DependencyProperty Custom_TextProperty = DependencyProperty.Register("Custom_Text", typeof(string), typeof(TextBox), new FrameworkPropertyMetadata(string.Empty));
+        public static readonly DependencyProperty Custom_TextProperty = DependencyProperty.Register("Custom_Text", typeof(string), typeof(CustomDecimalTextBox), new FrameworkPropertyMetadata(string.Empty));
         /// <summary>
         /// Text of the box when it last gained focus or failed validation; used to skip rechecking
         /// unchanged text.
@@ -64,9 +60,9 @@ namespace BRIRAVAN
             get
             {
                 // Dot and comma are both mapped to the culture's separator, so "1.5" and "1,5"
-                // read alike; text holding a thousands mark or an empty string makes Parse throw.
-                decimal result = decimal.Parse(Custom_Text.Replace(".", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).
-                                              Replace(",", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator));
+                // read alike; text holding a thousands mark or an empty string reads as 0.
+                decimal.TryParse(Custom_Text.Replace(".", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).
+                                 Replace(",", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator), out decimal result);
                 return result;
             }
             set
@@ -246,9 +242,14 @@ namespace BRIRAVAN
                                     Replace(",", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator);
 
 
-            // Empty text, or text matching the value held when focus arrived, skips validation and
-            // keeps the previous error state.
-            if (OldValue != text && text.Length > 0)
+            // Empty text clears any error; text matching the value held when focus arrived skips
+            // validation and keeps the previous error state.
+            if (text.Length == 0)
+            {
+                PathHata.Visibility = Visibility.Hidden;
+                PathHata.ToolTip = "";
+            }
+            else if (OldValue != text)
             {
                 float result = float.NaN;
 
@@ -256,11 +257,11 @@ namespace BRIRAVAN
                 {
 
 
-                    // The reformatted text is not written back into the box; only the caret moves,
-                    // to a position taken from the reformatted length.
+                    // The reformatted text is written back into the box, with the caret at its end.
                     if (text != result.ToString())
                     {
                         text = result.ToString();
+                        item.Text = text;
                         item.Select(text.Length, 0);
                     }
 

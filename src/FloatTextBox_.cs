@@ -161,10 +161,11 @@ namespace BRIRAVAN
             {
                 decimal DEerr = new decimal();
                 // Both '.' and ',' are mapped to the culture separator, so "1.5" and "1,5" parse
-                // alike.
+                // alike. The text as it is is tried first, so a value shown with group
+                // separators, such as "1,234.50", still parses.
                 string Dtmp = Text.Replace(".", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(",", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator);
 
-                if (StringToDecimal(Dtmp, out DEerr))
+                if (StringToDecimal(Text, out DEerr) || StringToDecimal(Dtmp, out DEerr))
                 {
                     // The value is reformatted even when out of range, and then only coloured red
                     // rather than clamped.
@@ -246,10 +247,11 @@ namespace BRIRAVAN
 
                 if (StringToDecimal(text, out DEerr))
                 {
-                    // The paste inserts its text after this handler sets Text, so the final
-                    // content may combine both.
+                    // The formatted value replaces the text, and the paste itself is cancelled so
+                    // it is not inserted as well.
                     SayiDegisikDurumu = SayiDegisiklikDurumu.DeğisVar;
                     this.Text = DEerr.ToString(OndalikFormat);
+                    e.CancelCommand();
                 }
                 else
                 {
@@ -422,8 +424,10 @@ namespace BRIRAVAN
         {
             if (OldValue != Text)
             {
-                // Normalise either separator to the culture one before parsing.
-                string Dtmp = Text.Replace(".", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(",", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                // Normalise either separator to the culture one before parsing. Text that already
+                // holds the culture separator is parsed as it is, so a value shown with group
+                // separators, such as "1,234.50", still parses.
+                string Dtmp = Text.Contains(Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator) ? Text : Text.Replace(".", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(",", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                 float EKerr = new float();
                 // Unlike DecimalTextBox, unparseable text is left as typed and the state is
                 // unchanged.
@@ -470,8 +474,10 @@ namespace BRIRAVAN
 
                 if (StringToFloat(text, out EKerr))
                 {
+                    // The formatted value replaces the text; the paste itself is cancelled.
                     SayiDegisikDurumu = BRIRAVAN.SayiDegisiklikDurumu.DeğisVar;
                     this.Text = EKerr.ToString(OndalikFormat);
+                    e.CancelCommand();
                 }
                 else
                 {

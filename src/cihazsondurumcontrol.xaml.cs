@@ -34,14 +34,18 @@ namespace BRIRAVAN
             // Label_HataSayisalKodu shows Custom_OkuText through its binding, so this reads the
             // last value set there, not a fresh register value.
             string gelen = Label_HataSayisalKodu.Content.ToString();
-            // An item index runs past the list when the string is longer than Custom_Liste,
-            // because padding only ever adds zeros and never trims.
+            // The string can be longer than Custom_Liste, because padding only ever adds zeros
+            // and never trims; bits with no item are skipped.
             if (ItemsControlListe.Items.Count > 0 && gelen.Length > 0)
             {
                 // Bit i of the string counts from the most significant side, so it maps to item
                 // Length-1-i; for "0101" with four items, items 0 and 2 become active.
                 for (int i = 0; gelen.Length > i; i++)
                 {
+                    if (gelen.Length - 1 - i >= ItemsControlListe.Items.Count)
+                    {
+                        continue;
+                    }
                     if (gelen[i] == '1')
                     {
                         ((ImageLabelControl)ItemsControlListe.Items[gelen.Length - 1 - i]).Custom_AktiflikDurumu = true;

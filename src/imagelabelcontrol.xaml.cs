@@ -65,11 +65,7 @@ namespace BRIRAVAN
             }
         }
 
-        /// <summary>
-        /// These properties are registered with CihazSonDurumControl as owner, so GetValue on this
-        /// control returns only the registered defaults.
-        /// </summary>
-        private static DependencyProperty Custom_AktiflikDurumuProperty = DependencyProperty.Register("Custom_AktiflikDurumu", typeof(bool), typeof(CihazSonDurumControl), new FrameworkPropertyMetadata(false));
+        private static DependencyProperty Custom_AktiflikDurumuProperty = DependencyProperty.Register("Custom_AktiflikDurumu", typeof(bool), typeof(ImageLabelControl), new FrameworkPropertyMetadata(false));
         [Category("Ek Özellikler"), DefaultValue(false)]
         public bool Custom_AktiflikDurumu
         {
@@ -77,10 +73,10 @@ namespace BRIRAVAN
             {
                 return (bool)GetValue(ImageLabelControl.Custom_AktiflikDurumuProperty);
             }
-            // The setter changes only the colours and never calls SetValue, so the getter always
-            // returns false whatever was set.
+            // The setter stores the state and changes the colours.
             set
             {
+                this.Dispatcher.Invoke(new System.Action(() => SetValue(ImageLabelControl.Custom_AktiflikDurumuProperty, value)));
                 if (value)
                 {
                     // Dispatcher.Invoke lets the state be set from a background thread; it runs
@@ -104,7 +100,7 @@ namespace BRIRAVAN
             }
         }
 
-        private static DependencyProperty Custom_TextProperty = DependencyProperty.Register("Custom_Text", typeof(string), typeof(CihazSonDurumControl), new FrameworkPropertyMetadata(""));
+        private static DependencyProperty Custom_TextProperty = DependencyProperty.Register("Custom_Text", typeof(string), typeof(ImageLabelControl), new FrameworkPropertyMetadata(""));
         [Category("Ek Özellikler"), DefaultValue("")]
         public string Custom_Text
         {
@@ -112,17 +108,17 @@ namespace BRIRAVAN
             {
                 return (string)GetValue(ImageLabelControl.Custom_TextProperty);
             }
-            // Writes straight to the AccessText instead of storing the value, so reading
-            // Custom_Text back returns the registered default.
+            // Stores the value and writes it to the AccessText.
             set
             {
+                this.Dispatcher.Invoke(new System.Action(() => SetValue(ImageLabelControl.Custom_TextProperty, value)));
                 this.CustomAccessText.Dispatcher.Invoke(new System.Action(() =>
                this.CustomAccessText.Text = value
                 ));
             }
         }
 
-        private static DependencyProperty Custom_VektorelImageProperty = DependencyProperty.Register("Custom_VektorelImage", typeof(Geometry), typeof(CihazSonDurumControl), new FrameworkPropertyMetadata(new LineGeometry()));
+        private static DependencyProperty Custom_VektorelImageProperty = DependencyProperty.Register("Custom_VektorelImage", typeof(Geometry), typeof(ImageLabelControl), new FrameworkPropertyMetadata(new LineGeometry()));
         [Category("Ek Özellikler")]
         public Geometry Custom_VektorelImage
         {
@@ -130,10 +126,10 @@ namespace BRIRAVAN
             {
                 return (Geometry)GetValue(ImageLabelControl.Custom_VektorelImageProperty);
             }
-            // Path.Data is replaced directly; the getter still reads the registered default
-            // geometry.
+            // Stores the geometry and replaces Path.Data with it.
             set
             {
+                this.Dispatcher.Invoke(new System.Action(() => SetValue(ImageLabelControl.Custom_VektorelImageProperty, value)));
                 this.CustomPath.Dispatcher.Invoke(new System.Action(() =>
                this.CustomPath.Data = value
                 ));

@@ -30,10 +30,12 @@ namespace BRIRAVAN
         {
             set
             {
-                // A symbol spanning more than one line gets font size 8, and the size is not reset
-                // when a single-line symbol follows. The value must not be null, or Split throws.
+                // A symbol spanning more than one line gets font size 8, and a single-line symbol
+                // gets the normal size back. The value must not be null, or Split throws.
                 if (value.Split('\n').Length > 1) //büyük sembol
                     LabelSembol.FontSize = 8;
+                else
+                    LabelSembol.ClearValue(Control.FontSizeProperty);
 
                 SetValue(Custom_SembolProperty, value);
             }
@@ -61,8 +63,9 @@ namespace BRIRAVAN
 
         public event EventHandler SecimDegisti;
         private void BtnOku_OnClick(object sender, RoutedEventArgs e) {
-            // Uses the Windows Forms dialog; cancelling leaves the current colour unchanged.
-            System.Windows.Forms.ColorDialog colorDialog = new System.Windows.Forms.ColorDialog();
+            // Uses the Windows Forms dialog, disposed when the handler ends; cancelling leaves the
+            // current colour unchanged.
+            using System.Windows.Forms.ColorDialog colorDialog = new System.Windows.Forms.ColorDialog();
             if (colorDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 SolidColorBrush s = new SolidColorBrush(Color.FromArgb(colorDialog.Color.A, colorDialog.Color.R, colorDialog.Color.G, colorDialog.Color.B));
