@@ -61,10 +61,10 @@ namespace BRIRAVAN
 							VRamIndex &= 0x3FFF;
 							retVal = PPU.VRam[VRamIndex];
 							// The first read after an address is set returns a byte without
-							// advancing. Only later reads step the address, and each step is
-							// always exactly one.
+							// advancing. Only later reads step the address, by the step the
+							// picture unit's control register selects, as writes do.
 							if (VRamReadValid)
-								VRamIndex++;
+								VRamIndex += PPU.VRamIncrement;
 							else
 								VRamReadValid = true;
 							return retVal;
@@ -183,7 +183,7 @@ namespace BRIRAVAN
 							{	// Fetch the gamepad data and set a high bit, since we use it
 								// as a marker to know when the data has been shifted out
 								JoyData1 = (Joystick.GetJoyData1() | 0x0100);
-								JoyData2 = (Joystick.GetJoyData2() | 0x0200);
+								JoyData2 = (Joystick.GetJoyData2() | 0x0100);
 							}
 							JoyStrobe = (byte)(value & 0x01);
 							break;

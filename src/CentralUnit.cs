@@ -316,9 +316,9 @@ namespace BRIRAVAN
 					break;
 
 				case 0x00:	// BRK
-					// Offset 1 combined with the later width makes the pushed return address the
-					// BRK address plus 2.
-					HandleInterrupt(BRKVector, 1);
+					// Offset 2 makes the pushed return address the BRK address plus 2, past its
+					// padding byte; the width is not added, since the interrupt branches.
+					HandleInterrupt(BRKVector, 2);
 					Implied();
 					BreakCommand = true;
 					CyclesLeft = 6;
@@ -731,6 +731,7 @@ namespace BRIRAVAN
 
 				case 0x68:	// PLA
 					Accumulator = Pull();
+					HandleZNFlags(Accumulator);
 					CyclesLeft = 3;
 					break;
 
@@ -1013,29 +1014,29 @@ namespace BRIRAVAN
 		}
 
 		/// <summary>
-		/// This packs the flags into its own bit layout. PHP, PLP, RTI and interrupts all go
-		/// through this pair, so the stack bytes match only within this class.
+		/// This packs the flags into the processor's bit layout, N V - B D I Z C from bit 7 down.
+		/// PHP, PLP, RTI and interrupts all go through this pair.
 		/// </summary>
 		private byte GetStatusByte()
 		{
-			return (byte)(((CarryFlag) ? 0x40 : 0) +
-						  ((ZeroFlag) ? 0x20 : 0) +
-						  ((IntDisabled) ? 0x10 : 0) +
+			return (byte)(((CarryFlag) ? 0x01 : 0) +
+						  ((ZeroFlag) ? 0x02 : 0) +
+						  ((IntDisabled) ? 0x04 : 0) +
 						  ((DecimalFlag) ? 0x08 : 0) +
-						  ((BreakCommand) ? 0x04 : 0) +
-						  ((OverflowFlag) ? 0x02 : 0) +
-						  ((NegFlag) ? 0x01 : 0));
+						  ((BreakCommand) ? 0x10 : 0) +
+						  ((OverflowFlag) ? 0x40 : 0) +
+						  ((NegFlag) ? 0x80 : 0));
 		}
 
 		private void SetStatusByte(byte NewByte)
 		{
-			CarryFlag = ((NewByte & 0x40) > 0);
-			ZeroFlag = ((NewByte & 0x20) > 0);
-			IntDisabled = ((NewByte & 0x10) > 0);
+			CarryFlag = ((NewByte & 0x01) > 0);
+			ZeroFlag = ((NewByte & 0x02) > 0);
+			IntDisabled = ((NewByte & 0x04) > 0);
 			DecimalFlag = ((NewByte & 0x08) > 0);
-			BreakCommand = ((NewByte & 0x04) > 0);
-			OverflowFlag = ((NewByte & 0x02) > 0);
-			NegFlag = ((NewByte & 0x01) > 0);
+			BreakCommand = ((NewByte & 0x10) > 0);
+			OverflowFlag = ((NewByte & 0x40) > 0);
+			NegFlag = ((NewByte & 0x80) > 0);
 		}
 
 		/// <summary>
@@ -1120,9 +1121,9 @@ namespace BRIRAVAN
 
 		/// <summary>
 		/// CP always adds 1, so carry is set when the register is at least the operand. The
-		/// register itself is never written.
+		/// register itself is never written, and the overflow flag is kept.
 		/// </summary>
-		private void CP(byte LVal, ushort MAddress) { DoAddOp(LVal, (~m_Space[MAddress]) & 0xFF, 1); }
+		private void CP(byte LVal, ushort MAddress) { bool overflow = OverflowFlag; DoAddOp(LVal, (~m_Space[MAddress]) & 0xFF, 1); OverflowFlag = overflow; }
 
 		private void DEC(ushort MAddress)
 		{
@@ -1281,6 +1282,7 @@ namespace BRIRAVAN
 		{
 			PushProgramCounter(Offset);
 			Push(GetStatusByte());
+			IntDisabled = true;
 			Branching = true;
 			BranchAddress = GetWord(IntVector);
 			LoopSenseCheck = false;
