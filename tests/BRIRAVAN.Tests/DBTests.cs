@@ -132,7 +132,7 @@ namespace BRIRAVAN.Tests
         public void Every_page_gets_parameters_that_it_can_build_and_show(string sayfa)
         {
             // The columns the pages select, and the parsing their constructors do.
-            DataTable dt = DB.GetDataTable("SELECT [rowid], [ParametreIndex], [ParametreTuruNesnesi], [ParametreAdi], [Sembol], [DataFormat], [MinValue], [MaxValue], [Address], [ParametreDataType], [Scaling], [" + sayfa + "EkraniBoslukMiktari], [Liste], [RowCount], [TrueDeger], [FalseDeger] FROM [V_Parametre] WHERE [" + sayfa + "Ekrani] = 1 AND [ParametreGizle] = 0 ORDER BY [ParametreIndex] ASC");
+            DataTable dt = DB.GetDataTable("SELECT [rowid], [ParametreIndex], [ParametreTuruNesnesi], [ParametreAdi], [Sembol], [DataFormat], [MinValue], [MaxValue], [Address], [ParametreDataType], [Scaling], [" + sayfa + "EkraniBoslukMiktari], [Liste], [RowCount], [TrueDeger], [FalseDeger], [OkumaAlaniVarsayilanDeger] FROM [V_Parametre] WHERE [" + sayfa + "Ekrani] = 1 AND [ParametreGizle] = 0 ORDER BY [ParametreIndex] ASC");
             Assert.NotEmpty(dt.Rows);
             foreach (DataRow row in dt.Rows)
             {
@@ -145,6 +145,7 @@ namespace BRIRAVAN.Tests
                 decimal.Parse(row["MaxValue"].ToString().Trim());
                 int.Parse(row["TrueDeger"].ToString());
                 int.Parse(row["FalseDeger"].ToString());
+                double.Parse(row["OkumaAlaniVarsayilanDeger"].ToString().Trim());
 
                 // EkraniGuncelle shows a parameter only when the lookup gives exactly "1".
                 object secim = DB.GetValue("SELECT IFNULL([Secim], 0) AS Secim FROM [T_CihazParametreEslesme] WHERE [CihazId] = 512 AND [ParametreId] = " + id, "Secim");
