@@ -62,7 +62,8 @@ namespace BRIRAVAN
                     var IslemAdi = DataTable_HALLIslemDurumlari.Rows[diD]["Adi"].ToString();
                     var islemTamamlandi = DataTable_HALLIslemDurumlari.Rows[diD]["IslemTamamlandi"].ToString();
                     ListBox_HallSensorCalismaDurumu.Items.Add($"{DateTime.Now:HH:mm:ss} {IslemAdi}");
-                    // A tick whose read overlapped the one that already stopped the timer does nothing.
+                    // A tick whose read overlapped the one that already stopped the timer does
+                    // nothing.
                     if (bool.TryParse(islemTamamlandi, out bool sonuc) && sonuc && dispatcherTimer.IsEnabled)
                     {
                         dispatcherTimer.Stop();
