@@ -161,11 +161,11 @@ namespace BRIRAVAN
             {
                 decimal DEerr = new decimal();
                 // Both '.' and ',' are mapped to the culture separator, so "1.5" and "1,5" parse
-                // alike. The text as it is is tried first, so a value shown with group
-                // separators, such as "1,234.50", still parses.
+                // alike. The text as it is is tried only when that fails, so a value shown with
+                // group separators, such as "1,234.50", still parses.
                 string Dtmp = Text.Replace(".", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(",", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator);
 
-                if (StringToDecimal(Text, out DEerr) || StringToDecimal(Dtmp, out DEerr))
+                if (StringToDecimal(Dtmp, out DEerr) || StringToDecimal(Text, out DEerr))
                 {
                     // The value is reformatted even when out of range, and then only coloured red
                     // rather than clamped.
