@@ -53,8 +53,7 @@ namespace BRIRAVAN
         {
             // The column name comes from the enum's name, and the settings always live in the row
             // with rowid 1.
-            object Degerr = DB.GetValue("SELECT [" + KolonAdi.ToString() + "] FROM [T_Ayarlar] WHERE [rowid] = 1", KolonAdi.ToString());
-            return Degerr;
+            return DB.GetValue("SELECT [" + KolonAdi.ToString() + "] FROM [T_Ayarlar] WHERE [rowid] = 1", KolonAdi.ToString());
         }
 
         /// <summary>
@@ -81,7 +80,7 @@ namespace BRIRAVAN
             {
                 komut.Parameters.Add(KolonAdi.ToString(), System.Data.DbType.Int32);
                 // Booleans are stored as 1 or 0 in an integer column.
-                komut.Parameters[KolonAdi.ToString()].Value = (bool.Parse(Deger.ToString()) == true ? 1 : 0);
+                komut.Parameters[KolonAdi.ToString()].Value = (bool.Parse(Deger.ToString()) ? 1 : 0);
             }
 
             DB.ExecuteNonQuery(komut);
@@ -133,7 +132,7 @@ namespace BRIRAVAN
 
             // A virtual port always reports success without opening anything. A real port reports
             // the client's actual state after Connect.
-            return SanalPort ? true : Modbus.Connected;
+            return SanalPort || Modbus.Connected;
         }
 
         /// <summary>
@@ -253,7 +252,7 @@ namespace BRIRAVAN
 
         /// <summary>
         /// Bit Düzeyinde String değerleri tutuyorsa ve gerekli inceleme yapılacaksa kullanılır.
-        /// DataType Tipine Göre String Bit Cinsinden (Başında 0 yok) Bynary Formatında Döndürür
+        /// DataType Tipine Göre String Bit Cinsinden (Başında 0 yok) Binary Formatında Döndürür
         /// </summary>
         /// <param name="Tip"></param>
         /// <param name="Value"></param>
@@ -449,10 +448,10 @@ namespace BRIRAVAN
                 wAnaSayfa window = System.Windows.Application.Current.MainWindow as wAnaSayfa;
                 if (window != null)
                 {
-                    var spostagus = window.FindName("ConnectImage") as System.Windows.Shapes.Path;
-                    if (spostagus != null)
+                    var connectImage = window.FindName("ConnectImage") as System.Windows.Shapes.Path;
+                    if (connectImage != null)
                     {
-                        spostagus.Fill = System.Windows.Media.Brushes.Red;
+                        connectImage.Fill = System.Windows.Media.Brushes.Red;
                     }
                 }
                 // The ConnectImage path and the blinking LED are both switched to red. A missing
@@ -470,10 +469,10 @@ namespace BRIRAVAN
                 wAnaSayfa window = System.Windows.Application.Current.MainWindow as wAnaSayfa;
                 if (window != null)
                 {
-                    var spostagus = window.FindName("ConnectImage") as System.Windows.Shapes.Path;
-                    if (spostagus != null)
+                    var connectImage = window.FindName("ConnectImage") as System.Windows.Shapes.Path;
+                    if (connectImage != null)
                     {
-                        spostagus.Fill = System.Windows.Media.Brushes.Green;
+                        connectImage.Fill = System.Windows.Media.Brushes.Green;
                     }
                 }
                 // Mirrors the error path: the path turns green and the LED blinks green.

@@ -107,7 +107,7 @@ namespace BRIRAVAN
                         // Bottom spacing grows by 5 per unit of DiagnosticEkraniBoslukMiktari, on
                         // a base of 5. A stored 0 is treated as 1, so 0 and 1 both give 10, 2
                         // gives 15 and 4 gives 25.
-                        int pDiagEkranBosMik1 = 5 + (pDiagEkranBosMik * 5);
+                        int altBosluk = 5 + (pDiagEkranBosMik * 5);
                         // Value or ValueWrite Nesne
 
                         if (pTurNesne == 0)
@@ -128,7 +128,7 @@ namespace BRIRAVAN
                                 Custom_DataFormat = dtRow["DataFormat"].ToString().Trim(),
                                 Custom_MaxValue = decimal.Parse(dtRow["MaxValue"].ToString().Trim()),
                                 Custom_MinValue = decimal.Parse(dtRow["MinValue"].ToString().Trim()),
-                                Margin = new Thickness(0.0, 0.0, 0.0, pDiagEkranBosMik1),
+                                Margin = new Thickness(0.0, 0.0, 0.0, altBosluk),
                                 HorizontalAlignment = HorizontalAlignment.Left
                             };
                             EkranParametreListesi.Add(new EkranParametresi(pId, ParametreNesneTurleri.OkuDecimal, dtRow["Address"].ToString(), ucOkuDecimal));
@@ -152,7 +152,7 @@ namespace BRIRAVAN
                                 Custom_DataFormat = dtRow["DataFormat"].ToString().Trim(),
                                 Custom_MaxValue = decimal.Parse(dtRow["MaxValue"].ToString().Trim()),
                                 Custom_MinValue = decimal.Parse(dtRow["MinValue"].ToString().Trim()),
-                                Margin = new Thickness(0.0, 0.0, 0.0, pDiagEkranBosMik1),
+                                Margin = new Thickness(0.0, 0.0, 0.0, altBosluk),
                                 HorizontalAlignment = HorizontalAlignment.Left
                             };
                             EkranParametreListesi.Add(new EkranParametresi(pId, ParametreNesneTurleri.OkuYazDecimal, dtRow["Address"].ToString(), ucOkuYazDecimal));
@@ -175,7 +175,7 @@ namespace BRIRAVAN
                                 Custom_Address = int.Parse(dtRow["Address"].ToString()),
                                 Custom_ParametreDataType = csGenel.IntToDataType(Convert.ToInt32(dtRow["ParametreDataType"])),
                                 Custom_Scaling = decimal.Parse(dtRow["Scaling"].ToString().Trim()),
-                                Margin = new Thickness(0.0, 0.0, 0.0, pDiagEkranBosMik1),
+                                Margin = new Thickness(0.0, 0.0, 0.0, altBosluk),
                                 HorizontalAlignment = HorizontalAlignment.Left
                             };
                             EkranParametreListesi.Add(new EkranParametresi(pId, ParametreNesneTurleri.OkuListe, dtRow["Address"].ToString(), ucParametreOkuListe));
@@ -195,7 +195,7 @@ namespace BRIRAVAN
                                 Custom_Address = int.Parse(dtRow["Address"].ToString()),
                                 Custom_ParametreDataType = csGenel.IntToDataType(Convert.ToInt32(dtRow["ParametreDataType"])),
                                 Custom_Scaling = decimal.Parse(dtRow["Scaling"].ToString().Trim()),
-                                Margin = new Thickness(0.0, 0.0, 0.0, pDiagEkranBosMik1),
+                                Margin = new Thickness(0.0, 0.0, 0.0, altBosluk),
                                 HorizontalAlignment = HorizontalAlignment.Left
                             };
                             EkranParametreListesi.Add(new EkranParametresi(pId, ParametreNesneTurleri.OkuYazListe, dtRow["Address"].ToString(), ucParametreOkuYazListe));
@@ -273,7 +273,7 @@ namespace BRIRAVAN
                                 Custom_ParametreDataType = csGenel.IntToDataType(Convert.ToInt32(dtRow["ParametreDataType"])),
                                 Custom_TrueDeger = int.Parse(dtRow["TrueDeger"].ToString()),
                                 Custom_FalseDeger = int.Parse(dtRow["FalseDeger"].ToString()),
-                                Margin = new Thickness(0.0, 0.0, 0.0, pDiagEkranBosMik1),
+                                Margin = new Thickness(0.0, 0.0, 0.0, altBosluk),
                                 HorizontalAlignment = HorizontalAlignment.Left
                             };
 

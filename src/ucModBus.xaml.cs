@@ -61,10 +61,10 @@ namespace BRIRAVAN
             // DataTable'ı döngü ile sırasıyla işlemek için
             foreach (DataRow row in dt.Rows)
             {
-                int ipcBaglantiNesneTuru = 0;
+                int parametreTuruNesnesi = 0;
                 // If the stored value does not parse, it stays 0, so such a row is shown as a
                 // read-only decimal.
-                int.TryParse(row["ParametreTuruNesnesi"].ToString().Trim(), out ipcBaglantiNesneTuru);
+                int.TryParse(row["ParametreTuruNesnesi"].ToString().Trim(), out parametreTuruNesnesi);
 
                 // These int.Parse calls, and the later decimal/double.Parse calls, throw on empty
                 // or non-numeric cells, so a single bad row stops the screen from being built.
@@ -82,7 +82,7 @@ namespace BRIRAVAN
                 // and use a fixed margin of 5.
                 int borderBottom = 5 + (bosluk * 5);
 
-                switch (ipcBaglantiNesneTuru)
+                switch (parametreTuruNesnesi)
                 {
                     default:
                         break;
@@ -306,7 +306,7 @@ namespace BRIRAVAN
                 }
 
                 // Only the exact text "1" selects the parameter; any other value hides it.
-                bool secim = result.ToString() == "1" ? true : false;
+                bool secim = result.ToString() == "1";
 
                 UserControl kontrol = (UserControl)EkranParametreListesi[i].Nesne;
 

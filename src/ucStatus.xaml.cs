@@ -204,7 +204,7 @@ namespace BRIRAVAN
         private void CheckWarningFlag(WarningViewModel viewModel, ushort warningFlags, int bitPosition, string warningMessage)
         {
             // Belirtilen bit pozisyonunda 1 var mı kontrol et
-            if ((warningFlags & ((ushort)1 << bitPosition)) != 0)
+            if ((warningFlags & (1 << bitPosition)) != 0)
             {
                 Application.Current.Dispatcher.Invoke(() => viewModel.WarningList.Add(warningMessage));
             }
@@ -216,7 +216,7 @@ namespace BRIRAVAN
         public async Task UpdateSystemStatusIndicatorsAsync()
         {
             var result = await csGenel.ReadSingleRegisterAsync(40057, DataType.Word);
-            if (result.Success == true)
+            if (result.Success)
             {
                 ushort statusFlags = Convert.ToUInt16(result.Value);
 
@@ -271,7 +271,7 @@ namespace BRIRAVAN
         private async Task UpdateDeviceInputIndicatorsAsync()
         {
             var result = await csGenel.ReadSingleRegisterAsync(40031, DataType.Word);
-            if (result.Success == true)
+            if (result.Success)
             {
                 ushort statusFlags = Convert.ToUInt16(result.Value);
 
@@ -370,11 +370,11 @@ namespace BRIRAVAN
                         // DB.GetValue can return null when there is no matching row, and the check
                         // treats that the same as 0 (hidden).
                         if (varDbSonuc == null) { varDbSonuc = 0; }
-                        bool blnVarGosterolsun = varDbSonuc.ToString() == "1" ? true : false;
+                        bool gorunurMu = varDbSonuc.ToString() == "1";
 
                         // The hard cast throws if Nesne is not a UserControl.
                         UserControl cntrl = (UserControl)EkranParametreListesi[i].Nesne;
-                        if (blnVarGosterolsun == true)
+                        if (gorunurMu)
                         {
                             cntrl.Visibility = Visibility.Visible;
 
@@ -579,7 +579,7 @@ namespace BRIRAVAN
             // loop can keep running without writing when the flag is false.
             while (isHeartbeatRunning && !token.IsCancellationRequested)
             {
-                if (HeartbeatTime == true)
+                if (HeartbeatTime)
                 {
                     await csGenel.WriteSingleRegisterAsync(41001, DataType.DWord, setTimeoutValue);
                 }

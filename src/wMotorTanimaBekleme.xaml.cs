@@ -57,10 +57,10 @@ namespace BRIRAVAN
                 var allData = await csGenel.ReadSingleRegisterAsync(localHALLIslemDurumuAdresi, DataType.Word);
                 // Status values that do not parse or fall outside the table are ignored without
                 // logging.
-                if (allData.Success && int.TryParse(allData.Value.ToString(), out int diD) && diD >= 0 && diD < DataTable_HALLIslemDurumlari.Rows.Count)
+                if (allData.Success && int.TryParse(allData.Value.ToString(), out int durumId) && durumId >= 0 && durumId < DataTable_HALLIslemDurumlari.Rows.Count)
                 {
-                    var IslemAdi = DataTable_HALLIslemDurumlari.Rows[diD]["Adi"].ToString();
-                    var islemTamamlandi = DataTable_HALLIslemDurumlari.Rows[diD]["IslemTamamlandi"].ToString();
+                    var IslemAdi = DataTable_HALLIslemDurumlari.Rows[durumId]["Adi"].ToString();
+                    var islemTamamlandi = DataTable_HALLIslemDurumlari.Rows[durumId]["IslemTamamlandi"].ToString();
                     ListBox_HallSensorCalismaDurumu.Items.Add($"{DateTime.Now:HH:mm:ss} {IslemAdi}");
                     // A tick whose read overlapped the one that already stopped the timer does
                     // nothing.
@@ -87,7 +87,7 @@ namespace BRIRAVAN
 
         private async System.Threading.Tasks.Task WriteStartCommandAsync()
         {
-            OperationResult sonuc = await csGenel.WriteSingleRegisterAsync(localHALLTanimaStartStopAdresi, DataType.Word, (int)1);
+            OperationResult sonuc = await csGenel.WriteSingleRegisterAsync(localHALLTanimaStartStopAdresi, DataType.Word, 1);
             if (!sonuc.Success)
             {
                 ListBox_HallSensorCalismaDurumu.Items.Add($"Hata: {sonuc.Value}");
@@ -100,7 +100,7 @@ namespace BRIRAVAN
         /// </summary>
         private async void BtnDurdur_OnClick(object sender, RoutedEventArgs e)
         {
-            await csGenel.WriteSingleRegisterAsync(localHALLTanimaStartStopAdresi, DataType.Word, (int)0);
+            await csGenel.WriteSingleRegisterAsync(localHALLTanimaStartStopAdresi, DataType.Word, 0);
             if (dispatcherTimer.IsEnabled)
             {
                 dispatcherTimer.Stop();
