@@ -249,7 +249,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.YarimRadyalGrafik, drow["Address"].ToString(), YarimRadyalGrafik));
                                 break;
                             case 6://OkuYazCheckBox
-                                ucParametreCheckBoxStatus ucParametreCheckBox1 = new ucParametreCheckBoxStatus
+                                ucParametreCheckBoxStatus ucOkuYazCheckBox = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + id.ToString(),
                                     Tag = id,
@@ -263,9 +263,9 @@ namespace BRIRAVAN
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
 
-                                EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazCheckBox, drow["Address"].ToString().Trim(), ucParametreCheckBox1));
+                                EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazCheckBox, drow["Address"].ToString().Trim(), ucOkuYazCheckBox));
 
-                                WrapPanel_TabloAlani.Children.Add(ucParametreCheckBox1);
+                                WrapPanel_TabloAlani.Children.Add(ucOkuYazCheckBox);
                                 break;
                             case 5://OkuYazRadyal
                                 ucParametreSpeedLevel YarimRadyalGrafik_OkuYaz = new ucParametreSpeedLevel
@@ -422,7 +422,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.YarimRadyalGrafik, drow["Address"].ToString(), YarimRadyalGrafik));
                                 break;
                             case 6://OkuYazCheckBox
-                                ucParametreCheckBoxStatus ucParametreCheckBox1 = new ucParametreCheckBoxStatus
+                                ucParametreCheckBoxStatus ucOkuYazCheckBox = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + id.ToString(),
                                     Tag = id,
@@ -436,9 +436,9 @@ namespace BRIRAVAN
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
 
-                              EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazCheckBox, drow["Address"].ToString().Trim(), ucParametreCheckBox1));
+                              EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazCheckBox, drow["Address"].ToString().Trim(), ucOkuYazCheckBox));
 
-                              WrapPanel_TabloAlani2.Children.Add(ucParametreCheckBox1);
+                              WrapPanel_TabloAlani2.Children.Add(ucOkuYazCheckBox);
                               break;
                             case 5://OkuYazRadyal
                                 ucParametreSpeedLevel YarimRadyalGrafik_OkuYaz = new ucParametreSpeedLevel
@@ -596,7 +596,7 @@ namespace BRIRAVAN
                                 EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.YarimRadyalGrafik, drow["Address"].ToString(), YarimRadyalGrafik));
                                 break;
                             case 6://OkuYazCheckBox
-                                ucParametreCheckBoxStatus ucParametreCheckBox1 = new ucParametreCheckBoxStatus
+                                ucParametreCheckBoxStatus ucOkuYazCheckBox = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + id.ToString(),
                                     Tag = id,
@@ -610,9 +610,9 @@ namespace BRIRAVAN
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
 
-                                EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazCheckBox, drow["Address"].ToString().Trim(), ucParametreCheckBox1));
+                                EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazCheckBox, drow["Address"].ToString().Trim(), ucOkuYazCheckBox));
 
-                                WrapPanel_TabloAlani3.Children.Add(ucParametreCheckBox1);
+                                WrapPanel_TabloAlani3.Children.Add(ucOkuYazCheckBox);
                                 break;
                             case 5://OkuYazRadyal
                                 ucParametreSpeedLevel YarimRadyalGrafik_OkuYaz = new ucParametreSpeedLevel
@@ -746,57 +746,57 @@ namespace BRIRAVAN
         {
             foreach (EkranParametresi eParam in EkranParametreListesi)
             {
-                bool readSucsess = true;
+                bool readSuccess = true;
 
                 switch (eParam.ParametreNesneTuru)
                 {
                     case ParametreNesneTurleri.OkuDecimal:
                         if (toggleSW || readAllStatus)
                         {
-                            readSucsess = await ((ucParametreOkuDecimal)eParam.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreOkuDecimal)eParam.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                     case ParametreNesneTurleri.OkuYazDecimal:
                         if (!toggleSW && readAllStatus)
                         {
-                            readSucsess = await ((ucParametreOkuYazDecimal)eParam.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreOkuYazDecimal)eParam.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                     case ParametreNesneTurleri.OkuListe:
                         if (toggleSW || readAllStatus)
                         {
-                            readSucsess = await ((ucParametreOkuListe)eParam.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreOkuListe)eParam.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                     case ParametreNesneTurleri.OkuYazListe:
                         if (!toggleSW && readAllStatus)
                         {
-                            readSucsess = await ((ucParametreOkuYazListe)eParam.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreOkuYazListe)eParam.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                     case ParametreNesneTurleri.YarimRadyalGrafik:
                         if (toggleSW || readAllStatus)
                         {
-                            readSucsess = await ((ucParametreYarimRadyalOlcerOku)eParam.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreYarimRadyalOlcerOku)eParam.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                     case ParametreNesneTurleri.OkuYazRadyal:
                         if (!toggleSW && readAllStatus)
                         {
-                            readSucsess = await ((ucParametreSpeedLevel)eParam.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreSpeedLevel)eParam.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                     case ParametreNesneTurleri.OkuYazCheckBox:
                         if (!toggleSW && readAllStatus)
                         {
-                            readSucsess = await ((ucParametreCheckBoxStatus)eParam.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreCheckBoxStatus)eParam.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                 }
 
                 // A failed read while continuous reading is running calls the toggle,
                 // which sets the state to stopped. The worker then exits at its next check.
-                if (!readSucsess && SurekliOkuCalisiyorMu() == SeriPortOkumaDurumu.Calisiyor)
+                if (!readSuccess && SurekliOkuCalisiyorMu() == SeriPortOkumaDurumu.Calisiyor)
                 {
                     Btn_DegerleriSurekliOku_Click();//Hata varsa döngüyü durdur.
                 }

@@ -956,9 +956,9 @@ namespace BRIRAVAN
                         break;
                 }
 
-                // When a read failed and the status converts to 0, the continuous-read toggle is
+                // When a read failed while continuous reading runs, the continuous-read toggle is
                 // called.
-                if ((sonuc == false) && ((Int32)SurekliOkuCalisiyorMu() == 0))
+                if ((sonuc == false) && (SurekliOkuCalisiyorMu() == SeriPortOkumaDurumu.Calisiyor))
                 {
                     Btn_DegerleriSurekliOku_Click();
                 }

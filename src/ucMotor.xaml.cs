@@ -237,7 +237,7 @@ namespace BRIRAVAN
                             case (int)ParametreNesneTurleri.OkuYazRadyal:
                                 // The range is widened to whole numbers here as well. The read
                                 // field is hidden, so only the dial shows the value.
-                                ucParametreSpeedLevel ucParametreYarimRadyalOlcerOku1 = new ucParametreSpeedLevel()
+                                ucParametreSpeedLevel ucOkuYazRadyal = new ucParametreSpeedLevel()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
                                     Tag = rowid,
@@ -255,8 +255,8 @@ namespace BRIRAVAN
                                     Custom_OkuGizle = true,
                                     Margin = new Thickness(5)
                                 };
-                                WrapPanel_GrafikAlani.Children.Add(ucParametreYarimRadyalOlcerOku1);
-                                EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuYazRadyal, drow["Address"].ToString(), ucParametreYarimRadyalOlcerOku1));
+                                WrapPanel_GrafikAlani.Children.Add(ucOkuYazRadyal);
+                                EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuYazRadyal, drow["Address"].ToString(), ucOkuYazRadyal));
                                 break;
 
                             default:
@@ -405,7 +405,7 @@ namespace BRIRAVAN
                                 WrapPanel_TabloAlani2.Children.Add(ucParametreOkuYazCheckBox);
                                 break;
                             case (int)ParametreNesneTurleri.OkuYazRadyal:
-                                ucParametreSpeedLevel ucParametreYarimRadyalOlcerOku1 = new ucParametreSpeedLevel()
+                                ucParametreSpeedLevel ucOkuYazRadyal = new ucParametreSpeedLevel()
                                 {
                                     Name = "Parametre" + rowid.ToString(),
                                     Tag = rowid,
@@ -423,8 +423,8 @@ namespace BRIRAVAN
                                     Custom_OkuGizle = true,
                                     Margin = new Thickness(5)
                                 };
-                                WrapPanel_GrafikAlani.Children.Add(ucParametreYarimRadyalOlcerOku1);
-                                EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuYazRadyal, drow["Address"].ToString(), ucParametreYarimRadyalOlcerOku1));
+                                WrapPanel_GrafikAlani.Children.Add(ucOkuYazRadyal);
+                                EkranParametreListesi.Add(new EkranParametresi(rowid, ParametreNesneTurleri.OkuYazRadyal, drow["Address"].ToString(), ucOkuYazRadyal));
                                 break;
 
                             default:
@@ -463,7 +463,7 @@ namespace BRIRAVAN
                         }
                         // Only the exact text "1" counts as selected. Any other Secim value hides
                         // the control.
-                        bool secim = retSecimDegeri.ToString() == "1" ? true : false;
+                        bool secim = retSecimDegeri.ToString() == "1";
                         if (secim)
                         {
                             UserControl userControl = (UserControl)EkranParametreListesi[i].Nesne;

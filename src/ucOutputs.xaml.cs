@@ -87,7 +87,7 @@ namespace BRIRAVAN
                                 // The Name and Tag both carry rowid. Tag and the ID stored in
                                 // EkranParametresi are what EkraniGuncelle uses to look up the
                                 // device selection.
-                                var ucPOD = new ucParametreOkuDecimal
+                                var ucOkuDecimal = new ucParametreOkuDecimal
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -106,15 +106,15 @@ namespace BRIRAVAN
                                 // Every created control must be registered in
                                 // EkranParametreListesi. Reading, writing and visibility updates
                                 // only see controls in that list, not the panel children.
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuDecimal, dr["Address"].ToString(), ucPOD));
-                                WrapPanel_TabloAlani.Children.Add(ucPOD);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuDecimal, dr["Address"].ToString(), ucOkuDecimal));
+                                WrapPanel_TabloAlani.Children.Add(ucOkuDecimal);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazDecimal:
                             {
                                 // Read/write decimal. This type, together with OkuYazListe, is the
                                 // only kind Btn_DegerleriYaz_Click writes back.
-                                var ucPOyD = new ucParametreOkuYazDecimal
+                                var ucOkuYazDecimal = new ucParametreOkuYazDecimal
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -130,15 +130,15 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazDecimal, dr["Address"].ToString(), ucPOyD));
-                                WrapPanel_TabloAlani.Children.Add(ucPOyD);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazDecimal, dr["Address"].ToString(), ucOkuYazDecimal));
+                                WrapPanel_TabloAlani.Children.Add(ucOkuYazDecimal);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuListe:
                             {
                                 // Liste gets the same treatment as Sembol. Line breaks are removed
                                 // and each ';' starts a new entry, so "Off;On" becomes two lines.
-                                var ucPOL = new ucParametreOkuListe
+                                var ucOkuListe = new ucParametreOkuListe
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -152,14 +152,14 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuListe, dr["Address"].ToString(), ucPOL));
-                                WrapPanel_TabloAlani.Children.Add(ucPOL);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuListe, dr["Address"].ToString(), ucOkuListe));
+                                WrapPanel_TabloAlani.Children.Add(ucOkuListe);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazListe:
                             {
                                 // No Sembol is assigned here, unlike the read-only list.
-                                var ucPOyL = new ucParametreOkuYazListe
+                                var ucOkuYazListe = new ucParametreOkuYazListe
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -172,15 +172,15 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazListe, dr["Address"].ToString(), ucPOyL));
-                                WrapPanel_TabloAlani.Children.Add(ucPOyL);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazListe, dr["Address"].ToString(), ucOkuYazListe));
+                                WrapPanel_TabloAlani.Children.Add(ucOkuYazListe);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.YarimRadyalGrafik:
                             {
                                 // Radial gauges always go into the Control group's
                                 // WrapPanel_GrafikAlani, whatever array matched them.
-                                var ucPY = new ucParametreYarimRadyalOlcerOku
+                                var ucYarimRadyal = new ucParametreYarimRadyalOlcerOku
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -198,13 +198,13 @@ namespace BRIRAVAN
                                 };
                                 // Gauges get a fixed 5-pixel margin; the spacing column is not
                                 // used for them.
-                                WrapPanel_GrafikAlani.Children.Add(ucPY);
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.YarimRadyalGrafik, dr["Address"].ToString(), ucPY));
+                                WrapPanel_GrafikAlani.Children.Add(ucYarimRadyal);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.YarimRadyalGrafik, dr["Address"].ToString(), ucYarimRadyal));
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazRadyal:
                             {
-                                var ucPORG = new ucParametreSpeedLevel
+                                var ucOkuYazRadyal = new ucParametreSpeedLevel
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -222,8 +222,8 @@ namespace BRIRAVAN
                                     Custom_OkuGizle = true,
                                     Margin = new Thickness(5)
                                 };
-                                WrapPanel_GrafikAlani.Children.Add(ucPORG);
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazRadyal, dr["Address"].ToString(), ucPORG));
+                                WrapPanel_GrafikAlani.Children.Add(ucOkuYazRadyal);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazRadyal, dr["Address"].ToString(), ucOkuYazRadyal));
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazCheckBox:
@@ -231,7 +231,7 @@ namespace BRIRAVAN
                                 // The checkbox maps its two states to the TrueDeger and FalseDeger
                                 // integers. Both columns are parsed with int.Parse, so an empty
                                 // value throws.
-                                var ucPYC = new ucParametreCheckBoxStatus
+                                var ucOkuYazCheckBox = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -244,8 +244,8 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazCheckBox, dr["Address"].ToString().Trim(), ucPYC));
-                                WrapPanel_TabloAlani.Children.Add(ucPYC);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazCheckBox, dr["Address"].ToString().Trim(), ucOkuYazCheckBox));
+                                WrapPanel_TabloAlani.Children.Add(ucOkuYazCheckBox);
                                 break;
                             }
                         }
@@ -273,7 +273,7 @@ namespace BRIRAVAN
                         {
                             case (int)ParametreNesneTurleri.OkuDecimal:
                             {
-                                var ucPOD = new ucParametreOkuDecimal
+                                var ucOkuDecimal = new ucParametreOkuDecimal
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -289,14 +289,14 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuDecimal, dr["Address"].ToString(), ucPOD));
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuDecimal, dr["Address"].ToString(), ucOkuDecimal));
                                 // Input controls go to the first grid inside the Input group box.
-                                WrapPanel_TabloAlani2.Children.Add(ucPOD);
+                                WrapPanel_TabloAlani2.Children.Add(ucOkuDecimal);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazDecimal:
                             {
-                                var ucPOyD = new ucParametreOkuYazDecimal
+                                var ucOkuYazDecimal = new ucParametreOkuYazDecimal
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -312,13 +312,13 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazDecimal, dr["Address"].ToString(), ucPOyD));
-                                WrapPanel_TabloAlani2.Children.Add(ucPOyD);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazDecimal, dr["Address"].ToString(), ucOkuYazDecimal));
+                                WrapPanel_TabloAlani2.Children.Add(ucOkuYazDecimal);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuListe:
                             {
-                                var ucPOL = new ucParametreOkuListe
+                                var ucOkuListe = new ucParametreOkuListe
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -332,13 +332,13 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuListe, dr["Address"].ToString(), ucPOL));
-                                WrapPanel_TabloAlani2.Children.Add(ucPOL);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuListe, dr["Address"].ToString(), ucOkuListe));
+                                WrapPanel_TabloAlani2.Children.Add(ucOkuListe);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazListe:
                             {
-                                var ucPOyL = new ucParametreOkuYazListe
+                                var ucOkuYazListe = new ucParametreOkuYazListe
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -351,13 +351,13 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazListe, dr["Address"].ToString(), ucPOyL));
-                                WrapPanel_TabloAlani2.Children.Add(ucPOyL);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazListe, dr["Address"].ToString(), ucOkuYazListe));
+                                WrapPanel_TabloAlani2.Children.Add(ucOkuYazListe);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.YarimRadyalGrafik:
                             {
-                                var ucPY = new ucParametreYarimRadyalOlcerOku
+                                var ucYarimRadyal = new ucParametreYarimRadyalOlcerOku
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -373,13 +373,13 @@ namespace BRIRAVAN
                                     HorizontalAlignment = HorizontalAlignment.Left,
                                     Margin = new Thickness(5)
                                 };
-                                WrapPanel_GrafikAlani.Children.Add(ucPY);
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.YarimRadyalGrafik, dr["Address"].ToString(), ucPY));
+                                WrapPanel_GrafikAlani.Children.Add(ucYarimRadyal);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.YarimRadyalGrafik, dr["Address"].ToString(), ucYarimRadyal));
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazRadyal:
                             {
-                                var ucPORG = new ucParametreSpeedLevel
+                                var ucOkuYazRadyal = new ucParametreSpeedLevel
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -397,13 +397,13 @@ namespace BRIRAVAN
                                     Custom_OkuGizle = true,
                                     Margin = new Thickness(5)
                                 };
-                                WrapPanel_GrafikAlani.Children.Add(ucPORG);
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazRadyal, dr["Address"].ToString(), ucPORG));
+                                WrapPanel_GrafikAlani.Children.Add(ucOkuYazRadyal);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazRadyal, dr["Address"].ToString(), ucOkuYazRadyal));
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazCheckBox:
                             {
-                                var ucPYC = new ucParametreCheckBoxStatus
+                                var ucOkuYazCheckBox = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -416,8 +416,8 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazCheckBox, dr["Address"].ToString().Trim(), ucPYC));
-                                WrapPanel_TabloAlani2.Children.Add(ucPYC);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazCheckBox, dr["Address"].ToString().Trim(), ucOkuYazCheckBox));
+                                WrapPanel_TabloAlani2.Children.Add(ucOkuYazCheckBox);
                                 break;
                             }
                         }
@@ -443,7 +443,7 @@ namespace BRIRAVAN
                         {
                             case (int)ParametreNesneTurleri.OkuDecimal:
                             {
-                                var ucPOD = new ucParametreOkuDecimal
+                                var ucOkuDecimal = new ucParametreOkuDecimal
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -459,13 +459,13 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuDecimal, dr["Address"].ToString(), ucPOD));
-                                WrapPanel_TabloAlani3.Children.Add(ucPOD);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuDecimal, dr["Address"].ToString(), ucOkuDecimal));
+                                WrapPanel_TabloAlani3.Children.Add(ucOkuDecimal);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazDecimal:
                             {
-                                var ucPOyD = new ucParametreOkuYazDecimal
+                                var ucOkuYazDecimal = new ucParametreOkuYazDecimal
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -481,13 +481,13 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazDecimal, dr["Address"].ToString(), ucPOyD));
-                                WrapPanel_TabloAlani3.Children.Add(ucPOyD);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazDecimal, dr["Address"].ToString(), ucOkuYazDecimal));
+                                WrapPanel_TabloAlani3.Children.Add(ucOkuYazDecimal);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuListe:
                             {
-                                var ucPOL = new ucParametreOkuListe
+                                var ucOkuListe = new ucParametreOkuListe
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -501,13 +501,13 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuListe, dr["Address"].ToString(), ucPOL));
-                                WrapPanel_TabloAlani3.Children.Add(ucPOL);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuListe, dr["Address"].ToString(), ucOkuListe));
+                                WrapPanel_TabloAlani3.Children.Add(ucOkuListe);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazListe:
                             {
-                                var ucPOyL = new ucParametreOkuYazListe
+                                var ucOkuYazListe = new ucParametreOkuYazListe
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -520,13 +520,13 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazListe, dr["Address"].ToString(), ucPOyL));
-                                WrapPanel_TabloAlani3.Children.Add(ucPOyL);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazListe, dr["Address"].ToString(), ucOkuYazListe));
+                                WrapPanel_TabloAlani3.Children.Add(ucOkuYazListe);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.YarimRadyalGrafik:
                             {
-                                var ucPY = new ucParametreYarimRadyalOlcerOku
+                                var ucYarimRadyal = new ucParametreYarimRadyalOlcerOku
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -542,13 +542,13 @@ namespace BRIRAVAN
                                     HorizontalAlignment = HorizontalAlignment.Left,
                                     Margin = new Thickness(5)
                                 };
-                                WrapPanel_GrafikAlani.Children.Add(ucPY);
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.YarimRadyalGrafik, dr["Address"].ToString(), ucPY));
+                                WrapPanel_GrafikAlani.Children.Add(ucYarimRadyal);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.YarimRadyalGrafik, dr["Address"].ToString(), ucYarimRadyal));
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazRadyal:
                             {
-                                var ucPORG = new ucParametreSpeedLevel
+                                var ucOkuYazRadyal = new ucParametreSpeedLevel
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -566,13 +566,13 @@ namespace BRIRAVAN
                                     Custom_OkuGizle = true,
                                     Margin = new Thickness(5)
                                 };
-                                WrapPanel_GrafikAlani.Children.Add(ucPORG);
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazRadyal, dr["Address"].ToString(), ucPORG));
+                                WrapPanel_GrafikAlani.Children.Add(ucOkuYazRadyal);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazRadyal, dr["Address"].ToString(), ucOkuYazRadyal));
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazCheckBox:
                             {
-                                var ucPYC = new ucParametreCheckBoxStatus
+                                var ucOkuYazCheckBox = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -585,8 +585,8 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazCheckBox, dr["Address"].ToString().Trim(), ucPYC));
-                                WrapPanel_TabloAlani3.Children.Add(ucPYC);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazCheckBox, dr["Address"].ToString().Trim(), ucOkuYazCheckBox));
+                                WrapPanel_TabloAlani3.Children.Add(ucOkuYazCheckBox);
                                 break;
                             }
                         }
@@ -612,7 +612,7 @@ namespace BRIRAVAN
                         {
                             case (int)ParametreNesneTurleri.OkuDecimal:
                             {
-                                var ucPOD = new ucParametreOkuDecimal
+                                var ucOkuDecimal = new ucParametreOkuDecimal
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -628,13 +628,13 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuDecimal, dr["Address"].ToString(), ucPOD));
-                                WrapPanel_TabloAlani4.Children.Add(ucPOD);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuDecimal, dr["Address"].ToString(), ucOkuDecimal));
+                                WrapPanel_TabloAlani4.Children.Add(ucOkuDecimal);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazDecimal:
                             {
-                                var ucPOyD = new ucParametreOkuYazDecimal
+                                var ucOkuYazDecimal = new ucParametreOkuYazDecimal
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -650,13 +650,13 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazDecimal, dr["Address"].ToString(), ucPOyD));
-                                WrapPanel_TabloAlani4.Children.Add(ucPOyD);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazDecimal, dr["Address"].ToString(), ucOkuYazDecimal));
+                                WrapPanel_TabloAlani4.Children.Add(ucOkuYazDecimal);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuListe:
                             {
-                                var ucPOL = new ucParametreOkuListe
+                                var ucOkuListe = new ucParametreOkuListe
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -670,13 +670,13 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuListe, dr["Address"].ToString(), ucPOL));
-                                WrapPanel_TabloAlani4.Children.Add(ucPOL);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuListe, dr["Address"].ToString(), ucOkuListe));
+                                WrapPanel_TabloAlani4.Children.Add(ucOkuListe);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazListe:
                             {
-                                var ucPOyL = new ucParametreOkuYazListe
+                                var ucOkuYazListe = new ucParametreOkuYazListe
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -689,13 +689,13 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazListe, dr["Address"].ToString(), ucPOyL));
-                                WrapPanel_TabloAlani4.Children.Add(ucPOyL);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazListe, dr["Address"].ToString(), ucOkuYazListe));
+                                WrapPanel_TabloAlani4.Children.Add(ucOkuYazListe);
                                 break;
                             }
                             case (int)ParametreNesneTurleri.YarimRadyalGrafik:
                             {
-                                var ucPY = new ucParametreYarimRadyalOlcerOku
+                                var ucYarimRadyal = new ucParametreYarimRadyalOlcerOku
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -711,13 +711,13 @@ namespace BRIRAVAN
                                     HorizontalAlignment = HorizontalAlignment.Left,
                                     Margin = new Thickness(5)
                                 };
-                                WrapPanel_GrafikAlani.Children.Add(ucPY);
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.YarimRadyalGrafik, dr["Address"].ToString(), ucPY));
+                                WrapPanel_GrafikAlani.Children.Add(ucYarimRadyal);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.YarimRadyalGrafik, dr["Address"].ToString(), ucYarimRadyal));
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazRadyal:
                             {
-                                var ucPORG = new ucParametreSpeedLevel
+                                var ucOkuYazRadyal = new ucParametreSpeedLevel
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -735,13 +735,13 @@ namespace BRIRAVAN
                                     Custom_OkuGizle = true,
                                     Margin = new Thickness(5)
                                 };
-                                WrapPanel_GrafikAlani.Children.Add(ucPORG);
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazRadyal, dr["Address"].ToString(), ucPORG));
+                                WrapPanel_GrafikAlani.Children.Add(ucOkuYazRadyal);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazRadyal, dr["Address"].ToString(), ucOkuYazRadyal));
                                 break;
                             }
                             case (int)ParametreNesneTurleri.OkuYazCheckBox:
                             {
-                                var ucPYC = new ucParametreCheckBoxStatus
+                                var ucOkuYazCheckBox = new ucParametreCheckBoxStatus
                                 {
                                     Name = "Parametre" + rowId,
                                     Tag = rowId,
@@ -754,8 +754,8 @@ namespace BRIRAVAN
                                     Margin = new Thickness(0, 0, 0, margin),
                                     HorizontalAlignment = HorizontalAlignment.Left
                                 };
-                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazCheckBox, dr["Address"].ToString().Trim(), ucPYC));
-                                WrapPanel_TabloAlani4.Children.Add(ucPYC);
+                                EkranParametreListesi.Add(new EkranParametresi(rowId, ParametreNesneTurleri.OkuYazCheckBox, dr["Address"].ToString().Trim(), ucOkuYazCheckBox));
+                                WrapPanel_TabloAlani4.Children.Add(ucOkuYazCheckBox);
                                 break;
                             }
                         }
@@ -879,61 +879,61 @@ namespace BRIRAVAN
             {
                 // Starts true for each entry, so skipped entries do not count as failed reads in the
                 // check below.
-                bool donTExit = true;
+                bool readSuccess = true;
                 switch (ep.ParametreNesneTuru)
                 {
                     case ParametreNesneTurleri.OkuDecimal:
                         if (toggleSW || readAllStatus)
                         {
-                            donTExit = await ((ucParametreOkuDecimal)ep.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreOkuDecimal)ep.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
 
                     case ParametreNesneTurleri.OkuYazDecimal:
                         if (!toggleSW && readAllStatus)
                         {
-                            donTExit = await ((ucParametreOkuYazDecimal)ep.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreOkuYazDecimal)ep.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
 
                     case ParametreNesneTurleri.OkuListe:
                         if (toggleSW || readAllStatus)
                         {
-                            donTExit = await ((ucParametreOkuListe)ep.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreOkuListe)ep.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
 
                     case ParametreNesneTurleri.OkuYazListe:
                         if (!toggleSW && readAllStatus)
                         {
-                            donTExit = await ((ucParametreOkuYazListe)ep.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreOkuYazListe)ep.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
 
                     case ParametreNesneTurleri.YarimRadyalGrafik:
                         if (toggleSW || readAllStatus)
                         {
-                            donTExit = await ((ucParametreYarimRadyalOlcerOku)ep.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreYarimRadyalOlcerOku)ep.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
 
                     case ParametreNesneTurleri.OkuYazRadyal:
                         if (!toggleSW && readAllStatus)
                         {
-                            donTExit = await ((ucParametreSpeedLevel)ep.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreSpeedLevel)ep.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
 
                     case ParametreNesneTurleri.OkuYazCheckBox:
                         if (!toggleSW && readAllStatus)
                         {
-                            donTExit = await ((ucParametreCheckBoxStatus)ep.Nesne).Custom_CihazDegeriOkuAsync();
+                            readSuccess = await ((ucParametreCheckBoxStatus)ep.Nesne).Custom_CihazDegeriOkuAsync();
                         }
                         break;
                 }
                 // If an entry is not read successfully while polling runs, the toggle is called,
                 // which switches polling off.
-                if (!donTExit && SurekliOkuCalisiyorMu() == SeriPortOkumaDurumu.Calisiyor)
+                if (!readSuccess && SurekliOkuCalisiyorMu() == SeriPortOkumaDurumu.Calisiyor)
                 {
                     Btn_DegerleriSurekliOku_Click();
                 }

@@ -79,7 +79,7 @@ namespace BRIRAVAN
                 switch (ParTuruNesnesi)
                 {
                     case (int)ParametreNesneTurleri.OkuDecimal:
-                        ucParametreOkuDecimal y1 = new ucParametreOkuDecimal
+                        ucParametreOkuDecimal ucOkuDecimal = new ucParametreOkuDecimal
                         {
                             Name = "Parametre" + ParID.ToString(),
                             Tag = ParID,
@@ -98,13 +98,13 @@ namespace BRIRAVAN
                         };
                         // The list keeps the same order as widget creation, and every read and
                         // write loop walks it in that order.
-                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.OkuDecimal, rowParametre["Address"].ToString().Trim(), y1));
+                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.OkuDecimal, rowParametre["Address"].ToString().Trim(), ucOkuDecimal));
                         // Table-type widgets go into the two-column grid. Gauges go into the
                         // three-column grid.
-                        WrapPanel_TabloAlani.Children.Add(y1);
+                        WrapPanel_TabloAlani.Children.Add(ucOkuDecimal);
                         break;
                     case (int)ParametreNesneTurleri.OkuYazDecimal:
-                        ucParametreOkuYazDecimal y2 = new ucParametreOkuYazDecimal
+                        ucParametreOkuYazDecimal ucOkuYazDecimal = new ucParametreOkuYazDecimal
                         {
                             Name = "Parametre" + ParID.ToString(),
                             Tag = ParID,
@@ -121,11 +121,11 @@ namespace BRIRAVAN
                             Margin = new Thickness(0, 0, 0, ParBoslukMiktari),
                             HorizontalAlignment = HorizontalAlignment.Left
                         };
-                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.OkuYazDecimal, rowParametre["Address"].ToString().Trim(), y2));
-                        WrapPanel_TabloAlani.Children.Add(y2);
+                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.OkuYazDecimal, rowParametre["Address"].ToString().Trim(), ucOkuYazDecimal));
+                        WrapPanel_TabloAlani.Children.Add(ucOkuYazDecimal);
                         break;
                     case (int)ParametreNesneTurleri.OkuListe:
-                        ucParametreOkuListe y3 = new ucParametreOkuListe
+                        ucParametreOkuListe ucOkuListe = new ucParametreOkuListe
                         {
                             Name = "Parametre" + ParID.ToString(),
                             Tag = ParID,
@@ -140,11 +140,11 @@ namespace BRIRAVAN
                             Margin = new Thickness(0, 0, 0, ParBoslukMiktari),
                             HorizontalAlignment = HorizontalAlignment.Left
                         };
-                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.OkuListe, rowParametre["Address"].ToString().Trim(), y3));
-                        WrapPanel_TabloAlani.Children.Add(y3);
+                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.OkuListe, rowParametre["Address"].ToString().Trim(), ucOkuListe));
+                        WrapPanel_TabloAlani.Children.Add(ucOkuListe);
                         break;
                     case (int)ParametreNesneTurleri.OkuYazListe:
-                        ucParametreOkuYazListe y4 = new ucParametreOkuYazListe
+                        ucParametreOkuYazListe ucOkuYazListe = new ucParametreOkuYazListe
                         {
                             Name = "Parametre" + ParID.ToString(),
                             Tag = ParID,
@@ -156,11 +156,11 @@ namespace BRIRAVAN
                             Margin = new Thickness(0, 0, 0, ParBoslukMiktari),
                             HorizontalAlignment = HorizontalAlignment.Left
                         };
-                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.OkuYazListe, rowParametre["Address"].ToString().Trim(), y4));
-                        WrapPanel_TabloAlani.Children.Add(y4);
+                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.OkuYazListe, rowParametre["Address"].ToString().Trim(), ucOkuYazListe));
+                        WrapPanel_TabloAlani.Children.Add(ucOkuYazListe);
                         break;
                     case (int)ParametreNesneTurleri.YarimRadyalGrafik:
-                        ucParametreYarimRadyalOlcerOku uc01 = new ucParametreYarimRadyalOlcerOku
+                        ucParametreYarimRadyalOlcerOku ucYarimRadyal = new ucParametreYarimRadyalOlcerOku
                         {
                             Name = "Parametre" + ParID.ToString(),
                             Tag = ParID,
@@ -177,11 +177,11 @@ namespace BRIRAVAN
                             HorizontalAlignment = HorizontalAlignment.Left,
                             Margin = new Thickness(5)
                         };
-                        this.WrapPanel_GrafikAlani.Children.Add(uc01);
-                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.YarimRadyalGrafik, rowParametre["Address"].ToString(), uc01));
+                        this.WrapPanel_GrafikAlani.Children.Add(ucYarimRadyal);
+                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.YarimRadyalGrafik, rowParametre["Address"].ToString(), ucYarimRadyal));
                         break;
                     case (int)ParametreNesneTurleri.OkuYazCheckBox:
-                        ucParametreCheckBoxStatus uc06 = new ucParametreCheckBoxStatus
+                        ucParametreCheckBoxStatus ucOkuYazCheckBox = new ucParametreCheckBoxStatus
                         {
                             Name = "Parametre" + ParID.ToString(),
                             Tag = ParID,
@@ -195,11 +195,11 @@ namespace BRIRAVAN
                             Margin = new Thickness(0, 0, 0, ParBoslukMiktari),
                             HorizontalAlignment = HorizontalAlignment.Left
                         };
-                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.OkuYazCheckBox, rowParametre["Address"].ToString().Trim(), uc06));
-                        WrapPanel_TabloAlani.Children.Add(uc06);
+                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.OkuYazCheckBox, rowParametre["Address"].ToString().Trim(), ucOkuYazCheckBox));
+                        WrapPanel_TabloAlani.Children.Add(ucOkuYazCheckBox);
                         break;
                     case (int)ParametreNesneTurleri.OkuYazRadyal:
-                        ucParametreSpeedLevel uc02 = new ucParametreSpeedLevel
+                        ucParametreSpeedLevel ucOkuYazRadyal = new ucParametreSpeedLevel
                         {
                             Name = "Parametre" + ParID.ToString(),
                             Tag = ParID,
@@ -217,8 +217,8 @@ namespace BRIRAVAN
                             Custom_OkuGizle =true,
                             Margin = new Thickness(5)
                         };
-                        this.WrapPanel_GrafikAlani.Children.Add(uc02);
-                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.OkuYazRadyal, rowParametre["Address"].ToString(), uc02));
+                        this.WrapPanel_GrafikAlani.Children.Add(ucOkuYazRadyal);
+                        this.EkranParametreListesi.Add(new EkranParametresi(ParID, ParametreNesneTurleri.OkuYazRadyal, rowParametre["Address"].ToString(), ucOkuYazRadyal));
                         break;
                 }
             }
@@ -250,7 +250,7 @@ namespace BRIRAVAN
                         
                         // Only the exact text "1" makes a parameter visible. Any other stored
                         // value collapses it.
-                        bool EkranaEkle = oSec.ToString() == "1"?true:false;
+                        bool EkranaEkle = oSec.ToString() == "1";
                         UserControl AktifParNesne = (UserControl)this.EkranParametreListesi[i].Nesne;
                         if (EkranaEkle)
                         {
@@ -314,7 +314,7 @@ namespace BRIRAVAN
         /// </summary>
         private bool SurekliOkuKontrol()
         {
-            return SurekliOkuCalisiyorMu() == SeriPortOkumaDurumu.Calisiyor ? true : false;
+            return SurekliOkuCalisiyorMu() == SeriPortOkumaDurumu.Calisiyor;
         }
 
         /// <summary>

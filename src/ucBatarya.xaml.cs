@@ -65,7 +65,7 @@ namespace BRIRAVAN
                 switch (typeVal)
                 {
                     case (int)ParametreNesneTurleri.OkuDecimal:
-                        ucParametreOkuDecimal iu1 = new ucParametreOkuDecimal()
+                        ucParametreOkuDecimal ucOkuDecimal = new ucParametreOkuDecimal()
                         {
                             Name = "Parametre" + id.ToString(),
                             Tag = id,
@@ -82,13 +82,13 @@ namespace BRIRAVAN
                             HorizontalAlignment = HorizontalAlignment.Left
                         };
 
-                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuDecimal, row["Address"].ToString(), iu1));
+                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuDecimal, row["Address"].ToString(), ucOkuDecimal));
 
-                        WrapPanel_TabloAlani.Children.Add(iu1);
+                        WrapPanel_TabloAlani.Children.Add(ucOkuDecimal);
                         break;
 
                     case (int)ParametreNesneTurleri.OkuYazDecimal:
-                        ucParametreOkuYazDecimal iu2 = new ucParametreOkuYazDecimal()
+                        ucParametreOkuYazDecimal ucOkuYazDecimal = new ucParametreOkuYazDecimal()
                         {
                             Name = "Parametre" + id.ToString(),
                             Tag = id,
@@ -105,13 +105,13 @@ namespace BRIRAVAN
                             HorizontalAlignment = HorizontalAlignment.Left
                         };
 
-                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazDecimal, row["Address"].ToString(), iu2));
+                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazDecimal, row["Address"].ToString(), ucOkuYazDecimal));
 
-                        WrapPanel_TabloAlani.Children.Add(iu2);
+                        WrapPanel_TabloAlani.Children.Add(ucOkuYazDecimal);
                         break;
 
                     case (int)ParametreNesneTurleri.OkuListe:
-                        ucParametreOkuListe iu3 = new ucParametreOkuListe()
+                        ucParametreOkuListe ucOkuListe = new ucParametreOkuListe()
                         {
                             Name = "Parametre" + id.ToString(),
                             Tag = id,
@@ -126,13 +126,13 @@ namespace BRIRAVAN
                             HorizontalAlignment = HorizontalAlignment.Left
                         };
 
-                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuListe, row["Address"].ToString(), iu3));
+                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuListe, row["Address"].ToString(), ucOkuListe));
 
-                        WrapPanel_TabloAlani.Children.Add(iu3);
+                        WrapPanel_TabloAlani.Children.Add(ucOkuListe);
                         break;
 
                     case (int)ParametreNesneTurleri.OkuYazListe:
-                        ucParametreOkuYazListe iu4 = new ucParametreOkuYazListe()
+                        ucParametreOkuYazListe ucOkuYazListe = new ucParametreOkuYazListe()
                         {
                             Name = "Parametre" + id.ToString(),
                             Tag = id,
@@ -146,15 +146,15 @@ namespace BRIRAVAN
                             HorizontalAlignment = HorizontalAlignment.Left
                         };
 
-                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazListe, row["Address"].ToString(), iu4));
+                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazListe, row["Address"].ToString(), ucOkuYazListe));
 
-                        WrapPanel_TabloAlani.Children.Add(iu4);
+                        WrapPanel_TabloAlani.Children.Add(ucOkuYazListe);
                         break;
 
                     // Gauges are rounded outward, so the scale always contains the stored range:
                     // Min 0.4 becomes 0, Max 99.2 becomes 100.
                     case (int)ParametreNesneTurleri.YarimRadyalGrafik:
-                        ucParametreYarimRadyalOlcerOku iu5 = new ucParametreYarimRadyalOlcerOku()
+                        ucParametreYarimRadyalOlcerOku ucYarimRadyal = new ucParametreYarimRadyalOlcerOku()
                         {
                             Name = "Parametre" + id.ToString(),
                             Tag = id,
@@ -171,15 +171,15 @@ namespace BRIRAVAN
                             Margin = new Thickness(5),
                         };
 
-                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.YarimRadyalGrafik, row["Address"].ToString(), iu5));
+                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.YarimRadyalGrafik, row["Address"].ToString(), ucYarimRadyal));
 
                         // Gauge controls go to the three-column chart area, not the two-column
                         // table area, and use a fixed margin instead of the spacing setting.
-                        WrapPanel_GrafikAlani.Children.Add(iu5);
+                        WrapPanel_GrafikAlani.Children.Add(ucYarimRadyal);
                         break;
 
                     case (int)ParametreNesneTurleri.OkuYazCheckBox:
-                        ucParametreCheckBoxStatus iu6 = new ucParametreCheckBoxStatus()
+                        ucParametreCheckBoxStatus ucOkuYazCheckBox = new ucParametreCheckBoxStatus()
                         {
                             Name = "Parametre" + id.ToString(),
                             Tag = id,
@@ -193,13 +193,13 @@ namespace BRIRAVAN
                             HorizontalAlignment = HorizontalAlignment.Left,
                         };
 
-                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazCheckBox, row["Address"].ToString().Trim(), iu6));
+                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazCheckBox, row["Address"].ToString().Trim(), ucOkuYazCheckBox));
 
-                        WrapPanel_TabloAlani.Children.Add(iu6);
+                        WrapPanel_TabloAlani.Children.Add(ucOkuYazCheckBox);
                         break;
 
                     case (int)ParametreNesneTurleri.OkuYazRadyal:
-                        ucParametreSpeedLevel iu7 = new ucParametreSpeedLevel()
+                        ucParametreSpeedLevel ucOkuYazRadyal = new ucParametreSpeedLevel()
                         {
                             Name = "Parametre" + id.ToString(),
                             Tag = id,
@@ -220,8 +220,8 @@ namespace BRIRAVAN
                         // This case adds to the panel before the list, unlike the others; the
                         // relative order only matters for what exists if the list constructor
                         // throws.
-                        WrapPanel_GrafikAlani.Children.Add(iu7);
-                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazRadyal, row["Address"].ToString(), iu7));
+                        WrapPanel_GrafikAlani.Children.Add(ucOkuYazRadyal);
+                        EkranParametreListesi.Add(new EkranParametresi(id, ParametreNesneTurleri.OkuYazRadyal, row["Address"].ToString(), ucOkuYazRadyal));
 
                         break;
                 }

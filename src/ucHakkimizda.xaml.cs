@@ -16,12 +16,12 @@ namespace BRIRAVAN
             // Without a stored picture the grid keeps its default background.
             if (!dt.Rows[0].IsNull("HakkimizdaResim"))
             {
-                ImageBrush ib1 = new ImageBrush()
+                ImageBrush arkaPlanResmi = new ImageBrush()
                 {
                     ImageSource = csGenel.ResmiKontroleYukle(csGenel.byteArrayToImage((byte[])dt.Rows[0]["HakkimizdaResim"]))
                 };
 
-                Grid_TabloAlani.Background = ib1;
+                Grid_TabloAlani.Background = arkaPlanResmi;
             }
 
             // A null Versiyon shows as an empty label.
