@@ -36,16 +36,16 @@ namespace BRIRAVAN
         public event EventHandler CheckBoxDurumuChanged;
 
         public int Custom_YazilacakDeger { get; set; } = 0;
-        private readonly System.Timers.Timer aTimer;
+        private readonly System.Timers.Timer okumaTimer;
         private void OkumayiBaslatTimer()
         {
             // Stopping first restarts the full 1000 ms countdown, so several quick clicks lead to
             // a single read.
-            if (aTimer.Enabled == true)
+            if (okumaTimer.Enabled)
             {
-                aTimer.Stop();
+                okumaTimer.Stop();
             }
-            aTimer.Start();
+            okumaTimer.Start();
         }
         /// <summary>
         /// Elapsed runs on a thread-pool thread, so the read marshals control updates through the
@@ -54,7 +54,7 @@ namespace BRIRAVAN
         private async void OnTimedEvent(System.Object sender, System.Timers.ElapsedEventArgs e)
         {
             // Disabling the timer on the first tick makes it fire once per start.
-            aTimer.Enabled = false;
+            okumaTimer.Enabled = false;
 
 
 
@@ -79,8 +79,8 @@ namespace BRIRAVAN
             CheckBoxSecimDurumu = false;
 
             // Created stopped; only a successful write starts it.
-            aTimer = new System.Timers.Timer(1000);
-            aTimer.Elapsed += OnTimedEvent;
+            okumaTimer = new System.Timers.Timer(1000);
+            okumaTimer.Elapsed += OnTimedEvent;
         }
 
         private bool bool_YaziKapat;

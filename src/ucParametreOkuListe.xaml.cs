@@ -32,7 +32,7 @@ namespace BRIRAVAN
         public static  DependencyProperty Custom_AciklamaProperty =
             DependencyProperty.Register("Custom_Aciklama", typeof(string), typeof(ucParametreOkuListe), new FrameworkPropertyMetadata("Aciklama"));
         public static DependencyProperty Custom_SembolFontSizeProperty =
-            DependencyProperty.Register("Custom_SembolFontSize", typeof(int), typeof(ucParametreOkuListe), new FrameworkPropertyMetadata((int)12));
+            DependencyProperty.Register("Custom_SembolFontSize", typeof(int), typeof(ucParametreOkuListe), new FrameworkPropertyMetadata(12));
         public static DependencyProperty Custom_SembolProperty =
             DependencyProperty.Register("Custom_Sembol", typeof(string), typeof(ucParametreOkuListe), new FrameworkPropertyMetadata("Sembol"));
         private static readonly  DependencyProperty Custom_OkuTextProperty =

@@ -15,7 +15,7 @@ namespace BRIRAVAN
 
         public  static DependencyProperty Custom_AciklamaProperty = DependencyProperty.Register("Custom_Aciklama", typeof(string), typeof(ucParametreOkuYazDecimal), new FrameworkPropertyMetadata("Aciklama"));
 
-        public static DependencyProperty Custom_SembolFontSizeProperty = DependencyProperty.Register("Custom_SembolFontSize", typeof(int), typeof(ucParametreOkuYazDecimal), new FrameworkPropertyMetadata((int)12));
+        public static DependencyProperty Custom_SembolFontSizeProperty = DependencyProperty.Register("Custom_SembolFontSize", typeof(int), typeof(ucParametreOkuYazDecimal), new FrameworkPropertyMetadata(12));
         public static DependencyProperty Custom_SembolProperty = DependencyProperty.Register("Custom_Sembol", typeof(string), typeof(ucParametreOkuYazDecimal), new FrameworkPropertyMetadata("Sembol"));
         /// <summary>
         /// Holds the text already scaled for display; the device value is recovered from it by
