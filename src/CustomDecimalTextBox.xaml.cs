@@ -173,14 +173,14 @@ namespace BRIRAVAN
             TextBox item = sender as TextBox;
             // Accepts only digits, dot, comma and the culture separator; any other character in
             // the input is blocked.
-            Regex regexAvalible = new Regex("[^0-9,." + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + "]+");
-            Regex regex = new Regex("[^0-9]+");
+            Regex izinsizKarakter = new Regex("[^0-9,." + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + "]+");
+            Regex rakamDisi = new Regex("[^0-9]+");
 
-            if (!regexAvalible.IsMatch(e.Text))
+            if (!izinsizKarakter.IsMatch(e.Text))
             {
                 // A separator is blocked when the text already holds one, so only one separator
                 // can be typed; pasted text does not pass through this check.
-                if (regex.IsMatch(e.Text))
+                if (rakamDisi.IsMatch(e.Text))
                 {
                     if (item.Text.IndexOf(",") > -1 || item.Text.IndexOf(".") > -1 || item.Text.IndexOf(Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator) > -1)
                     {

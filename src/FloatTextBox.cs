@@ -50,12 +50,12 @@ namespace BRIRAVAN
         /// </summary>
         private bool StringToDecimal(string Str, out decimal Sayi)
         {
-            decimal DEerr = new decimal();
+            decimal deger = new decimal();
             try
             {
-                if (Decimal.TryParse(Str, out DEerr) == true)
+                if (Decimal.TryParse(Str, out deger))
                 {
-                    Sayi = DEerr;
+                    Sayi = deger;
                     return true;
                 }
                 else
@@ -159,24 +159,24 @@ namespace BRIRAVAN
             // With the text unchanged, colour and validity state stay as they were.
             if (OldValue != Text)
             {
-                decimal DEerr = new decimal();
+                decimal deger = new decimal();
                 // Both '.' and ',' are mapped to the culture separator, so "1.5" and "1,5" parse
                 // alike. The text as it is is tried only when that fails, so a value shown with
                 // group separators, such as "1,234.50", still parses.
                 string Dtmp = Text.Replace(".", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(",", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator);
 
-                if (StringToDecimal(Dtmp, out DEerr) || StringToDecimal(Text, out DEerr))
+                if (StringToDecimal(Dtmp, out deger) || StringToDecimal(Text, out deger))
                 {
                     // The value is reformatted even when out of range, and then only coloured red
                     // rather than clamped.
-                    this.Text = DEerr.ToString(OndalikFormat);
+                    this.Text = deger.ToString(OndalikFormat);
 
-                    if (DEerr > MaxValue)
+                    if (deger > MaxValue)
                     {
                         SayiDegisikDurumu = SayiDegisiklikDurumu.Hatali;
                         privateValueDegerDurumu = SayiDegeriGecerlilikDurumu.EnYüksekDegerdenFazla;
                     }
-                    else if (DEerr < MinValue)
+                    else if (deger < MinValue)
                     {
                         SayiDegisikDurumu = SayiDegisiklikDurumu.Hatali;
                         privateValueDegerDurumu = SayiDegeriGecerlilikDurumu.EnDusukDegerdenAz;
@@ -243,14 +243,14 @@ namespace BRIRAVAN
                 // cancelled.
                 string text = Convert.ToString(e.DataObject.GetData(DataFormats.Text)).Trim();
 
-                decimal DEerr = new decimal();
+                decimal deger = new decimal();
 
-                if (StringToDecimal(text, out DEerr))
+                if (StringToDecimal(text, out deger))
                 {
                     // The formatted value replaces the text, and the paste itself is cancelled so
                     // it is not inserted as well.
                     SayiDegisikDurumu = SayiDegisiklikDurumu.DeğisVar;
-                    this.Text = DEerr.ToString(OndalikFormat);
+                    this.Text = deger.ToString(OndalikFormat);
                     e.CancelCommand();
                 }
                 else
@@ -311,10 +311,10 @@ namespace BRIRAVAN
         {
             try
             {
-                float t;
-                if (Single.TryParse(Str, out t) == true)
+                float deger;
+                if (Single.TryParse(Str, out deger))
                 {
-                    Sayi = t;
+                    Sayi = deger;
                     return true;
                 }
                 else
@@ -390,13 +390,13 @@ namespace BRIRAVAN
         private void OnPreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             // Accepts digits, '.', ',' and the culture separator; anything else is blocked.
-            Regex regex = new Regex("[^0-9,." + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + "]+"); //regex that matches disallowed text
-            Regex regex_ = new Regex("[^0-9]+"); //regex that matches disallowed text
-            if (regex.IsMatch(e.Text) == false)
+            Regex izinsizKarakter = new Regex("[^0-9,." + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + "]+"); //regex that matches disallowed text
+            Regex rakamDisi = new Regex("[^0-9]+"); //regex that matches any non-digit
+            if (izinsizKarakter.IsMatch(e.Text) == false)
             {
                 // Input holding a separator is rejected when the text already contains '.', ',' or
                 // the culture separator, allowing a single one.
-                if (regex_.IsMatch(e.Text))
+                if (rakamDisi.IsMatch(e.Text))
                 {
                     if (Text.IndexOf(",") > -1 || Text.IndexOf(".") > -1 || Text.IndexOf(Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator) > -1)
                         e.Handled = true;
@@ -428,19 +428,19 @@ namespace BRIRAVAN
                 // holds the culture separator is parsed as it is, so a value shown with group
                 // separators, such as "1,234.50", still parses.
                 string Dtmp = Text.Contains(Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator) ? Text : Text.Replace(".", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(",", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator);
-                float EKerr = new float();
+                float deger = new float();
                 // Unlike DecimalTextBox, unparseable text is left as typed and the state is
                 // unchanged.
-                if (StringToFloat(Dtmp, out EKerr))
+                if (StringToFloat(Dtmp, out deger))
                 {
-                    this.Text = EKerr.ToString(OndalikFormat);
+                    this.Text = deger.ToString(OndalikFormat);
 
-                    if (EKerr > MaxValue)
+                    if (deger > MaxValue)
                     {
                         SayiDegisikDurumu = SayiDegisiklikDurumu.Hatali;
                         privateValueDegerDurumu = SayiDegeriGecerlilikDurumu.EnYüksekDegerdenFazla;
                     }
-                    else if (EKerr < MinValue)
+                    else if (deger < MinValue)
                     {
                         SayiDegisikDurumu = SayiDegisiklikDurumu.Hatali;
                         privateValueDegerDurumu = SayiDegeriGecerlilikDurumu.EnDusukDegerdenAz;
@@ -470,13 +470,13 @@ namespace BRIRAVAN
             {
                 string text = Convert.ToString(e.DataObject.GetData(DataFormats.Text)).Trim();
 
-                float EKerr = new float();
+                float deger = new float();
 
-                if (StringToFloat(text, out EKerr))
+                if (StringToFloat(text, out deger))
                 {
                     // The formatted value replaces the text; the paste itself is cancelled.
                     SayiDegisikDurumu = BRIRAVAN.SayiDegisiklikDurumu.DeğisVar;
-                    this.Text = EKerr.ToString(OndalikFormat);
+                    this.Text = deger.ToString(OndalikFormat);
                     e.CancelCommand();
                 }
                 else

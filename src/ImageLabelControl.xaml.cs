@@ -34,9 +34,7 @@ namespace BRIRAVAN
                 // default is used only when none was set.
                 if (this._Custom_FalseColor == null)
                 {
-                    BrushConverter tempBrushConverter = new BrushConverter();
-                    var tempBrush = ((Brush)tempBrushConverter.ConvertFromString("#00FFFFFF"));
-                    this._Custom_FalseColor = tempBrush;
+                    this._Custom_FalseColor = (Brush)new BrushConverter().ConvertFromString("#00FFFFFF");
                 }
                 return this._Custom_FalseColor;
             }
@@ -53,9 +51,7 @@ namespace BRIRAVAN
             {
                 if (this._Custom_TrueColor == null)
                 {
-                    BrushConverter tempBrushConverter = new BrushConverter();
-                    var tempBrush = ((Brush)tempBrushConverter.ConvertFromString("#FF38FCC4"));
-                    this._Custom_TrueColor = tempBrush;
+                    this._Custom_TrueColor = (Brush)new BrushConverter().ConvertFromString("#FF38FCC4");
                 }
                 return this._Custom_TrueColor;
             }
