@@ -27,10 +27,10 @@ namespace BRIRAVAN
 
 		ushort brkPoint = 0x41;
 
-		public AddressSpace(BriravanRom myRom, PictureUnit myPPU)
+		public AddressSpace(BriravanRom NewRom, PictureUnit NewPPU)
 		{
-			rom = myRom;
-			PPU = myPPU;
+			rom = NewRom;
+			PPU = NewPPU;
 		}
 
 		public byte this[ushort index]
@@ -199,7 +199,7 @@ namespace BRIRAVAN
 				if (index < 0x5000)
 				{
 					if (index == 0x4800)
-					{	// This is actually used by Solomon's Key, no biggie (apparently?)
+					{	// Solomon's Key writes here; the write is ignored.
 					}
 					else throw new Exception("Attempted write to undefined address space");
 					return;
@@ -217,7 +217,7 @@ namespace BRIRAVAN
 				}
 
 				// Writes to this one program address are dropped instead of raising an exception.
-				if (index == 0xF800) return;	// That crazy Sunsoft guy screwed up another mapper, so fuck it.
+				if (index == 0xF800) return;	// A Sunsoft mapper writes here as well.
 
 				throw new Exception("Attempted write to rom");
 			}

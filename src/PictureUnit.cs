@@ -393,7 +393,7 @@ namespace BRIRAVAN
 			{
 				TileX = -1;
 				TileY = -1;
-				TileNT = OuterClass.NameTableAddress;
+				TileNT = PPU.NameTableAddress;
 				OffsetX = 0;
 				OffsetY = 0;
 			}
@@ -405,7 +405,7 @@ namespace BRIRAVAN
 			/// </summary>
 			public void SetValues(int AbsoluteX, int AbsoluteY)
 			{
-				TileNT = OuterClass.NameTableAddress;
+				TileNT = PPU.NameTableAddress;
 				TileX = AbsoluteX / 8;
 				OffsetX = AbsoluteX % 8;
 				if (TileX >= TilesPerScreenRow)
@@ -422,9 +422,9 @@ namespace BRIRAVAN
 				}
 			}
 
-			public BGMetrics(PictureUnit newOuterClass, int AbsoluteX, int AbsoluteY)
+			public BGMetrics(PictureUnit newPPU, int AbsoluteX, int AbsoluteY)
 			{
-				OuterClass = newOuterClass;
+				PPU = newPPU;
 				SetValues(AbsoluteX, AbsoluteY);
 			}
 
@@ -482,10 +482,10 @@ namespace BRIRAVAN
 				return (byte)((ATGroup >> (2 * (atX + atY * 2))) & 3);
 			}
 
-			private PictureUnit OuterClass;
-			public BGMetrics(PictureUnit newOuterClass)
+			private PictureUnit PPU;
+			public BGMetrics(PictureUnit newPPU)
 			{
-				OuterClass = newOuterClass;
+				PPU = newPPU;
 				ResetValues();
 			}
 		}

@@ -121,7 +121,7 @@ namespace BRIRAVAN
 				scanlines[i].Clear();
 			for (uint index = 0; index < 0x100; index += 4)
 			{
-				sprList[cindex].setFromByteList(src, index + address);
+				sprList[cindex].SetFromByteList(src, index + address);
 				scanlines[sprList[cindex].yPos].Add(sprList[cindex]);
 				cindex++;
 			}
@@ -162,7 +162,7 @@ namespace BRIRAVAN
 		/// 0, 1, 2, 3 = sprite (y, tile, attribute, x)
 		/// </summary>
 		/// <param name="mem">Memory to pull sprite data from</param>
-		public void setFromByteList(byte[] mem, uint index)
+		public void SetFromByteList(byte[] mem, uint index)
 		{
 			// The byte addition wraps, so 0xFF becomes line 0.
 			yPos = (byte)(mem[index] + 1); // offset sprites down 1 pixel
