@@ -149,7 +149,7 @@ namespace BRIRAVAN
                         break;
 
                     case 4: // YarimRadyalGrafik = 4,
-                        ucParametreYarimRadyalOlcerOku ucParametreYarimRadyalOlcerOku1 = new ucParametreYarimRadyalOlcerOku
+                        ucParametreYarimRadyalOlcerOku ucYarimRadyal = new ucParametreYarimRadyalOlcerOku
                         {
                             Name = "Parametre" + ID.ToString(),
                             Tag = ID,
@@ -168,8 +168,8 @@ namespace BRIRAVAN
                         };
 
                         // Gauges go to the graph area, and all other kinds go to the table area.
-                        WrapPanel_GrafikAlani.Children.Add(ucParametreYarimRadyalOlcerOku1);
-                        EkranParametreListesi.Add(new EkranParametresi(ID, ParametreNesneTurleri.YarimRadyalGrafik, row["Address"].ToString(), ucParametreYarimRadyalOlcerOku1));
+                        WrapPanel_GrafikAlani.Children.Add(ucYarimRadyal);
+                        EkranParametreListesi.Add(new EkranParametresi(ID, ParametreNesneTurleri.YarimRadyalGrafik, row["Address"].ToString(), ucYarimRadyal));
                         break;
 
                     case 6: // OkuYazCheckBox = 6,
